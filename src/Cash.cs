@@ -1,0 +1,8 @@
+using System;
+using Traps;
+
+[Serializable]
+public class Cash : Item
+{
+    public int count;
+}

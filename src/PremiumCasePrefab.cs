@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class PremiumCasePrefab : ItemPrefab
+{
+    public PremiumCase _case;
+
+    public override Item item
+    {
+        get { return _case; }
+    }
+}

@@ -1,0 +1,33 @@
+using UnityEngine;
+
+namespace Utilities
+{
+    public class FPSDisplay : MonoBehaviour
+    {
+        float deltaTime = 0.0f;
+
+        void Update()
+        {
+            // Exponential average: each frame moves 10% toward the latest frame time.
+            deltaTime += (Time.deltaTime - deltaTime) * 0.1f;
+        }
+
+        void OnGUI()
+        {
+            int w = Screen.width, h = Screen.height;
+
+            GUIStyle style = new GUIStyle();
+
+            // Label sits 50 pixels from the top, with a height and font size of 5% of screen
+            // height.
+            Rect rect = new Rect(0, 50, w, h * 5 / 100);
+            style.alignment = TextAnchor.UpperLeft;
+            style.fontSize = h * 5 / 100;
+            style.normal.textColor = new Color(0.0f, 1.0f, 0.0f, 1.0f);
+            float msec = deltaTime * 1000.0f;
+            float fps = 1.0f / deltaTime;
+            string text = string.Format("{0:0.0} ms ({1:0.} fps)", msec, fps);
+            GUI.Label(rect, Screen.dpi.ToString(), style);
+        }
+    }
+}
