@@ -867,7 +867,7 @@ public class Inventory : MonoBehaviour
             return equipedItem;
     }
 
-    void AddItem(int caseId)
+    public void AddItem(int caseId)
     {
         var _case = casePrefabs[caseId]._case;
         Item item;

@@ -329,7 +329,7 @@ public class LevelGenerator : BaseGenerator
         SLManager.SetCase(zone, 1); // Получение сундука
 
         // Если уровень не пройден ранее -> Установка следующего уровня
-        if (levelStatus == Status.Uncompleted)
+        if (levelStatus == Status.Unlocked)
         {
             int nextLevel = level + 1;
             Status nextLevelStatus = SLManager.GetLevelStatus(zone, nextLevel);

@@ -60,7 +60,7 @@ public class LevelUIManager : MonoBehaviour
 
     public void Start()
     {
-        if (LevelInfo.gameMode == GameMode.Arcade)
+        if (LevelInfo.gameMode == GameMode.Endless)
             statPanel.gameObject.SetActive(false);
         else
             pauseButtonShadow.SetActive(false);

@@ -70,7 +70,7 @@ public class OutfitControl : MonoBehaviour
 			outfitCameraControl.ResetPosition ();
 
 			transform.pivot = new Vector2 (0, 0);
-			menu.StartCoroutine(MenuUIManager._Show (transform, new Vector3 (0, Screen.height * 0.1f)));
+			menu.StartCoroutine(MenuUIManager._Show (transform, new Vector3 (0, Screen.height * 0.1f), true));
 
 			menu.ShowTopic (true);
 			menu.SetBackButton (true, true, () => { Hide (); });
@@ -79,7 +79,7 @@ public class OutfitControl : MonoBehaviour
 			player.ForceStandUp ();
 
 			description.pivot = Vector2.zero;
-			menu.StartCoroutine (MenuUIManager._Show (description, new Vector2 (Screen.height * 0.1f, Screen.height * 0.35f)));
+			menu.StartCoroutine (MenuUIManager._Show (description, new Vector2 (Screen.height * 0.1f, Screen.height * 0.35f), true));
 
 			menu.crystalButton.interactable = false;
 			menu.picklocksTradeButton.interactable = false;

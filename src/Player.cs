@@ -164,7 +164,7 @@ public class Player : MonoBehaviour {
 		damageTime = Time.time;
 
 		Damage(damage);
-		int meterPosition = (LevelInfo.gameMode == GameMode.SinglePlayer) ?
+		int meterPosition = (LevelInfo.gameMode == GameMode.Normal) ?
 							LevelGenerator.meterCount :
 							EndlessGenerator.meterCount;
 
@@ -326,7 +326,7 @@ public class Player : MonoBehaviour {
 		if (SLManager.dataLoaded)
 		{
 			SLManager.AddRecivedDamage((int)damageCounter); //here damageCounter still count damage
-			int meterPosition = (LevelInfo.gameMode == GameMode.SinglePlayer) ?
+			int meterPosition = (LevelInfo.gameMode == GameMode.Normal) ?
 							LevelGenerator.meterCount :
 							EndlessGenerator.meterCount;
 			SLManager.SetDistanceWithoutDamage(cleanDistance==0? meterPosition : 0);

@@ -820,7 +820,7 @@ public class SLManager : MonoBehaviour
             data.equipedItem = PlayerPrefs.GetInt(EQUIPED_ITEM, -1);
             data.itemsBroken = PlayerPrefs.GetInt(ITEMS_BROKEN, 0);
             data.deathCount = PlayerPrefs.GetInt(DEATH_COUNT, 0);
-            data.cashCount = PlayerPrefs.GetInt(CASH, 821700000);
+            data.cashCount = PlayerPrefs.GetInt(CASH, 0);
             data.time = PlayerPrefs.GetInt(TIME, 0);
             data.lastRevivialTime = long.Parse(PlayerPrefs.GetString(LAST_REVIVIAL_TIME, "0"));
 

@@ -1,4 +1,3 @@
-using Mechanics;
 using Traps;
 using UnityEngine;
 

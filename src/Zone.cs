@@ -103,8 +103,3 @@ public class Zone : MonoBehaviour {
         SetStatus(st);
     }
 }
-
-/// <summary>
-/// Locked, then Unlocked, then one to five stars.
-/// </summary>
-public enum Status { Locked, Unlocked, Star1, Star2, Star3, Star4, Star5 };

@@ -36,7 +36,7 @@ namespace Traps
             from = sliding.localPosition;
             // The travel target and the slot's facing are tied to the chosen direction: down
             // travels to -radius, up to +radius with the slot flipped 180 degrees.
-            if (yAxis == YAxis.Down)
+            if (yAxis == YAxis.Bottom)
             {
                 trashhold = new Trashhold(-radius, 0f);
                 to = new Vector3(0f, trashhold.min);

@@ -28,7 +28,7 @@ namespace Traps {
 
 			from = sliding.localPosition;
 
-			if (yAxis == YAxis.Down) {
+			if (yAxis == YAxis.Bottom) {
 				trashhold = new Trashhold(-radius, 0);
 				to = new Vector3(0, trashhold.min);
 				slot.rotation = Quaternion.identity;

@@ -9,6 +9,10 @@ namespace Traps
         public static float CIRCULAR_SAW_RADIUS = 6;
         public static float CIRCULAR_SAW_DAMAGE = 18;
 
+        public static float CIRCULAR_RETURNING_SAW_CHANCE;
+        public static float CIRCULAR_RETURNING_SAW_RADIUS = 6;
+        public static float CIRCULAR_RETURNING_SAW_DAMAGE = 18;
+
         public static float MOVING_SAW_CHANCE;
         public static float MOVING_SAW_RADIUS = 5;
         public static float MOVING_SAW_DAMAGE = 18;

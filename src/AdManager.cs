@@ -1,0 +1,18 @@
+using Services;
+
+// The rewarded video: loads one for the menu's button and pays the reward once it has been watched.
+public static class AdManager
+{
+    public static void LoadRewardedAd()
+    {
+        RewardedVideoService.Load(MenuUIManager.OnRewardedVideoLoaded);
+    }
+
+    public static void ShowRewardedAd()
+    {
+        if (RewardedVideoService.IsReady)
+            RewardedVideoService.Show(MenuUIManager.OnRewardedVideoCompleted);
+        else
+            LoadRewardedAd();
+    }
+}

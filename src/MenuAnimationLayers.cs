@@ -1,0 +1,1 @@
+public enum MenuAnimationLayers { None, Main }

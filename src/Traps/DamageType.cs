@@ -1,0 +1,4 @@
+namespace Traps
+{
+    public enum DamageType { Physical, Thermal, Electrical, Chemical }
+}

@@ -1,0 +1,4 @@
+namespace Traps
+{
+    public enum YAxis { Bottom, Top, Fill }
+}
