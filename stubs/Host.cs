@@ -37,6 +37,7 @@ namespace UnityEngine
         // ---- host entry points ----
         public static void Reset()
         {
+            PlayerPrefs.Save();
             EndScene();
             foreach (var a in assets) MarkDestroyed(a);
             assets.Clear();

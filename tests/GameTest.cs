@@ -20,16 +20,22 @@ public abstract class GameTest : IDisposable
 
     protected GameTest()
     {
-        foreach (var (f, v) in launch) f.SetValue(null, v is IList list && !(v is Array) ? Copy(list) : v is Array a ? a.Clone() : v);
         Host.ResourcesRoot = Path.Combine(Root, "Assets", "Resources");
         Host.Log = TextWriter.Null;
         Host.RethrowExceptions = true;
         PlayerPrefs.Path = Path.Combine(dir, "PlayerPrefs.txt");
         Services.SignInService.StorePath = Path.Combine(dir, "CloudSave.dat");
         Services.SignInService.SignOut();
-        Host.Reset();
+        Relaunch();
         UnityEngine.Random.InitState(1);
         Scenes.Register();
+    }
+
+    // The app quits (the prefs are saved) and starts again: a new world, the game's statics as at launch.
+    protected static void Relaunch()
+    {
+        Host.Reset();
+        foreach (var (f, v) in launch) f.SetValue(null, v is IList list && !(v is Array) ? Copy(list) : v is Array a ? a.Clone() : v);
     }
 
     public void Dispose()
