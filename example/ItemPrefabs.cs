@@ -171,7 +171,7 @@ public class ItemPrefabs
             id = i, crafted = crafted, price = (20 + 15 * tier) * (crafted ? 2 : 1), value = (6 + 4 * tier) * (crafted ? 2 : 1),
             physicalResist = (min[0] + max[0]) / 2, thermalResist = (min[1] + max[1]) / 2,
             electricalResist = (min[2] + max[2]) / 2, chemicalResist = (min[3] + max[3]) / 2,
-            ability = new Ability[0],
+            ability = new Ability[0], Mesh = new Mesh { name = WearableNames[i] },
             GlowColor = new Color(main == 1 ? 1f : 0.3f, main == 2 ? 1f : 0.3f, main == 3 ? 1f : 0.3f), StreaksColor = Color.white
         };
         return w;

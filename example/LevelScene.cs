@@ -65,7 +65,7 @@ public static class LevelScene
         // the pause menu (shown by the "Pause" animation): options and the backpack
         ui.optionsPanel = Rect(B.UI("OptionsPanel", canvas));
         B.Text("OptionsHeader", ui.optionsPanel, "#Options", true);
-        Toggle quality = null;
+        Toggle quality = null; // the last of the three
         foreach (var method in new[] { "Sound", "Music", "Quality" })
         {
             quality = B.Toggle(method + "Toggle", ui.optionsPanel, null, true);
@@ -118,6 +118,7 @@ public static class LevelScene
             data.zone = LevelInfo.zone;
             data.level = LevelInfo.level;
             data.difficulty = SLManager.GetDifficulty();
+            data.startSpeed = 10;
         }
         var lg = gen.AddComponent<LevelGenerator>();
         lg.progressBar = progressBar;
@@ -159,6 +160,7 @@ public static class LevelScene
         hitBox.isTrigger = true;
         hitBox.center = new Vector3(0, 5, 0);
         hitBox.size = new Vector3(2, 9, 2);
+        go.AddComponent<Rigidbody>().isKinematic = true; // moving triggers meet only where one side has a rigidbody
         go.AddComponent<AudioSource>();
         var p = go.AddComponent<Player>();
         var ragdoll = go.AddComponent<PlayerRagdollControl>();
