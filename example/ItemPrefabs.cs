@@ -61,7 +61,7 @@ public class ItemPrefabs
             {
                 id = 16 + i, price = d.price, value = d.value, adaptive = d.adaptive,
                 physicalResist = d.res[0], thermalResist = d.res[1], electricalResist = d.res[2], chemicalResist = d.res[3],
-                GlowColor = new Color(0.8f, 0.2f + 0.2f * i, 1f), StreaksColor = Color.white
+                Mesh = new Mesh { name = d.name }, GlowColor = new Color(0.8f, 0.2f + 0.2f * i, 1f), StreaksColor = Color.white
             };
             // One ability used from the backpack (timed) and one always on (passive).
             Ability timed, passive;
@@ -145,7 +145,7 @@ public class ItemPrefabs
         for (int i = 0; i < Outfits.Length; i++)
         {
             var o = Host.Prefab(Outfits[i].name).AddComponent<OutfitPrefab>();
-            o.outfit = new Outfit { id = i == 0 ? 0 : 15 + i, price = Outfits[i].price, GlowColor = Outfits[i].glow, StreaksColor = Outfits[i].glow };
+            o.outfit = new Outfit { id = i == 0 ? 0 : 15 + i, price = Outfits[i].price, Mesh = new Mesh { name = Outfits[i].name }, GlowColor = Outfits[i].glow, StreaksColor = Outfits[i].glow };
             p.outfits.Add(o);
         }
         return p;

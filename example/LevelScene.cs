@@ -11,8 +11,8 @@ using B = Build;
 public static class LevelScene
 {
     // GeneratorData.editorMode as set in the inspector: the level generator for LevelInfo.zone/level at the saved
-    // difficulty (Space makes a level, Return saves it) instead of a run.
-    public static bool GeneratorMode;
+    // difficulty (Space makes a level, Return saves it) instead of a run; GeneratorLoad (Generator.load) opens that level's file first.
+    public static bool GeneratorMode, GeneratorLoad;
 
     public static void Build()
     {
@@ -50,7 +50,8 @@ public static class LevelScene
         ui.pauseButton = B.Button("PauseButton", hud);
         ui.pauseButton.onClick.AddPersistentListener(ui, "Pause");
         ui.pauseImage = (Image)ui.pauseButton.targetGraphic;
-        ui.pauseButtonShadow = B.UI("PauseButtonShadow", hud);
+        ui.pauseButtonShadow = B.Image("PauseButtonShadow", hud).gameObject;
+        ui.pauseButtonShadow.AddComponent<UIShadowControl>(); // quality hides it
         ui.distanceText = B.Text("DistanceText", hud, "0 m");
         ui.picklockText = B.Text("PicklockText", hud, "0");
         ui.statPanel = Rect(B.UI("StatPanel", hud));
@@ -129,7 +130,9 @@ public static class LevelScene
         eg.fromFile = true;
         eg.picklockIntervalCurve = AnimationCurve.Linear(0, 1, 9, 2);
         eg.background = background;
-        gen.AddComponent<Generator>().roomCount = 10;
+        var generator = gen.AddComponent<Generator>();
+        generator.roomCount = 10;
+        generator.load = GeneratorLoad;
 
         var revival = BuildPlayer(healthBar, damageBar, playerIcon, damageBarImage);
         backpack.revival = revival;

@@ -536,6 +536,7 @@ public static class MenuScene
     static Ticker TickerPrefab()
     {
         var g = UIPrefab("Ticker");
+        ((RectTransform)g.transform).sizeDelta = new Vector2(Screen.width, 0); // a tip's line, as its size fitter lays it out
         var t = g.AddComponent<Ticker>();
         t.tickerText = g.AddComponent<Text>();
         return t;

@@ -7,7 +7,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 // The host: registers the scenes, starts "Menu" and runs frames while reading one command a line from standard input.
-//   click NAME | set NAME VALUE | touch NAME | hold NAME | release | key KEY | wait SECONDS | show | quit
+//   click NAME | set NAME VALUE | drag NAME TARGET | touch NAME | hold NAME | move DX DY | release | key KEY | wait SECONDS | show | quit
 // NAME is an active object's name, or the text of an active Text (meaning the object that holds that Text);
 // "A/B" is the object B under A, and "NAME#2" the third of several.
 public static class Program
@@ -41,15 +41,28 @@ public static class Program
                 int space = arg.LastIndexOf(' ');
                 Find(arg.Substring(0, space)).GetComponent<Slider>().value = float.Parse(arg.Substring(space + 1), CultureInfo.InvariantCulture);
                 break;
-            case "touch": Host.TouchBegin(Host.ScreenPoint(Find(arg))); Host.Step(); Host.TouchEnd(); break;
-            case "hold": Host.TouchBegin(Host.ScreenPoint(Find(arg))); break;
-            case "release": Host.TouchEnd(); break;
+            case "drag": int to = arg.LastIndexOf(' '); Drag(Find(arg.Substring(0, to)), Find(arg.Substring(to + 1))); break;
+            case "touch": int finger = FreeFinger(); Host.TouchBegin(Host.ScreenPoint(Find(arg)), finger); Host.Step(); Host.TouchEnd(finger); break;
+            case "hold": Host.TouchBegin(Host.ScreenPoint(Find(arg)), FreeFinger()); break; // each hold is one more finger
+            case "move": // the last finger down slides by DX DY screen pixels
+                var last = Input.GetTouch(Input.touchCount - 1);
+                var by = arg.Split(' ').Select(v => float.Parse(v, CultureInfo.InvariantCulture)).ToArray();
+                Host.TouchMove(last.position + new Vector2(by[0], by[1]), last.fingerId);
+                break;
+            case "release": for (int i = 0; i < Input.touchCount; i++) Host.TouchEnd(Input.GetTouch(i).fingerId); break;
             case "key": Host.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), arg, true)); break;
             case "wait": Host.Wait(float.Parse(arg, CultureInfo.InvariantCulture)); return;
             case "show": Show(); return;
             default: Console.WriteLine("! unknown command: " + command); return;
         }
         Host.Step(Frames);
+    }
+
+    static int FreeFinger()
+    {
+        int f = 0;
+        while (Enumerable.Range(0, Input.touchCount).Any(i => Input.GetTouch(i).fingerId == f)) f++;
+        return f;
     }
 
     // A click: on the object when it takes clicks; else (a UI object with nothing to click, or a graphic that lets rays through)
@@ -73,6 +86,25 @@ public static class Program
             }
         }
         Host.Click(go);
+    }
+
+    // A drag (UI): the pointer goes down on the object, or on the nearest parent that hears drags when its graphic lets rays through,
+    // moves to the target, drops there (the target or its nearest parent that hears drops) and ends the drag.
+    static void Drag(GameObject go, GameObject target)
+    {
+        bool On(Component c) => !(c is Behaviour b) || b.isActiveAndEnabled;
+        List<T> Hearers<T>(Transform t) => t.GetComponents<T>().Where(h => On((Component)(object)h)).ToList();
+        var source = go.transform;
+        while (source != null && (Hearers<IDragHandler>(source).Count == 0 || source.GetComponent<Graphic>() is Graphic g && !g.raycastTarget)) source = source.parent;
+        var drop = target.transform;
+        while (drop != null && Hearers<IDropHandler>(drop).Count == 0) drop = drop.parent;
+        if (source == null) return;
+        PointerEventData start = new PointerEventData(Host.ScreenPoint(go)), end = new PointerEventData(Host.ScreenPoint(target));
+        Hearers<IPointerDownHandler>(source).ForEach(h => h.OnPointerDown(start));
+        Hearers<IBeginDragHandler>(source).ForEach(h => h.OnBeginDrag(start));
+        Hearers<IDragHandler>(source).ForEach(h => h.OnDrag(end));
+        if (drop != null) Hearers<IDropHandler>(drop).ForEach(h => h.OnDrop(end));
+        Hearers<IEndDragHandler>(source).ForEach(h => h.OnEndDrag(end));
     }
 
     // Active objects in hierarchy order.

@@ -10,9 +10,6 @@ public static class AdManager
 
     public static void ShowRewardedAd()
     {
-        if (RewardedVideoService.IsReady)
-            RewardedVideoService.Show(MenuUIManager.OnRewardedVideoCompleted);
-        else
-            LoadRewardedAd();
+        RewardedVideoService.Show(MenuUIManager.OnRewardedVideoCompleted);
     }
 }

@@ -117,7 +117,10 @@ public class BackpackControl : MonoBehaviour
         }
 
         if (selectedItem.item is Consumable)
+        {
             SLManager.DeleteItem(selectedItem.item);
+            SLManager.SetEquipedItem(Inventory.equipedItem);
+        }
     }
 
     public void RemoveItem(BackpackItem item)

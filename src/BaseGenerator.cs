@@ -22,6 +22,7 @@ public abstract class BaseGenerator : MonoBehaviour
 
     protected virtual void Start()
     {
+        speed = data.startSpeed;
         GameEvents.Pause += OnPause;
     }
 

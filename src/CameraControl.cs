@@ -41,8 +41,15 @@ public class CameraControl : MonoBehaviour
             OutfitControl.Instance.Show(); // stands the player up and turns the highlight off itself
             return;
         }
+        StartCoroutine(Open(s));
+    }
+
+    // A frame later, so that a panel opened by the menu's own Start (the map at the next zone) finds the scene started.
+    IEnumerator Open(string s)
+    {
+        yield return null;
         if (!Toggle(s))
-            return;
+            yield break;
 
         opened = s;
         player.StandUp();

@@ -21,34 +21,25 @@ public class CraftManager : MonoBehaviour
         scheme = null;
     }
 
+    public void Start()
+    {
+        MenuEvents.ClearCraftSlots += () => scheme = null; // emptied slots hold no scheme
+    }
+
     public void Craft()
     {
-        if (craftItems.Count < 3)
-            return;
-
         Inventory inv = Inventory.Instance;
-        int caseId = 0;
-        bool unequip = false;
-
+        int caseId = craftItems.Max(w => CaseOf(inv, w));
+        bool unequip = craftItems.Contains(Inventory.equipedItem);
         foreach (Wearable w in craftItems)
-        {
-            caseId = Mathf.Max(caseId, CaseOf(inv, w));
-            unequip |= w == Inventory.equipedItem;
             Remove(inv, w);
-            if (w.Id == SLManager.GetEquipedOutfitItemId() && !inv.slots.Any(s => s.item is Wearable && ((Wearable)s.item).Id == w.Id))
-            {
-                SLManager.SetEquipedOutfitItem(-1);
-                inv.TakeOffOutfit();
-            }
-        }
 
         bool improved = false;
         if (scheme != null)
         {
             improved = Random.Range(0f, 1f) < scheme.chance;
-            scheme.count--;
             Slot slot = inv.slots.Find(s => s.item == scheme);
-            if (scheme.count > 0)
+            if (--scheme.count > 0)
             {
                 SLManager.DeleteItem(scheme); // rewrites the count
                 slot.countText.text = scheme.count.ToString();
@@ -56,7 +47,6 @@ public class CraftManager : MonoBehaviour
             }
             else
                 Remove(inv, scheme);
-            scheme = null;
         }
 
         if (unequip)
@@ -68,33 +58,25 @@ public class CraftManager : MonoBehaviour
         Case _case = inv.casePrefabs[caseId]._case;
         WearablePrefab[] pool = _case.itemPrefabs;
         if (improved)
-            _case.itemPrefabs = pool.Select(p => p.wearable.id < inv.craftItemPrefabs.Count ? inv.craftItemPrefabs[p.wearable.id] : p).ToArray();
+            _case.itemPrefabs = pool.Select(p => inv.craftItemPrefabs[p.wearable.id]).ToArray();
         inv.AddItem(caseId);
         _case.itemPrefabs = pool;
 
         MenuEvents.OnClearCraftSlots();
         craftItems.Clear();
-        DragHandler.lastItem = null;
-        craftControll.selectedSlot = null;
         MenuUIManager.Instance.footerButton.interactable = false;
         MenuEvents.OnStatsUpdate();
-
-        MenuUIManager.pause = true;
-        MessageBox.Show(inv.slots[inv.slots.Count - 1].item, () => MenuUIManager.pause = false);
     }
 
     static void Remove(Inventory inv, Item item)
     {
-        Slot slot = inv.slots.Find(s => s.item == item);
-        if (slot != null)
-            inv.RemoveSlot(slot);
+        inv.RemoveSlot(inv.slots.Find(s => s.item == item));
         SLManager.DeleteItem(item);
     }
 
     // The zone case whose pool holds this wearable (0 if none does).
     static int CaseOf(Inventory inv, Wearable w)
     {
-        int i = inv.casePrefabs.FindIndex(c => !c.premium && c._case.itemPrefabs.Any(p => p.wearable.id == w.id));
-        return i < 0 ? 0 : i;
+        return Mathf.Max(0, inv.casePrefabs.FindIndex(c => c._case.itemPrefabs.Any(p => p.wearable.id == w.id)));
     }
 }

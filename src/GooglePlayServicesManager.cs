@@ -13,26 +13,9 @@ public static class GooglePlayServicesManager
     static readonly string[] goldZones = { Ids.achievement_the_beginning_of_the_way__gold, Ids.achievement_dirty_but_free__gold, Ids.achievement_engine_oil_for_burning_heart__gold,
         Ids.achievement_breakdown__gold, Ids.achievement_mend_wounds_not_my_call__gold, Ids.achievement_ruined__gold, Ids.achievement_hot_as_hell__gold,
         Ids.achievement_ill_never_be_a_miner__gold, Ids.achievement_finally_the_fresh_air__gold, Ids.achievement_freedom__gold };
-    // Achievements for a saved statistic reaching a value.
-    static readonly (string id, Func<int> stat, int min)[] counters =
-    {
-        (Ids.achievement_a_bunch_of_picklocks, SLManager.GetCollectedPicklocksCount, 50),
-        (Ids.achievement_you_can_never_have_too_many_picklocks, SLManager.GetCollectedPicklocksCount, 250),
-        (Ids.achievement_picklocks_is_the_staff_of_life, SLManager.GetCollectedPicklocksCount, 1000),
-        (Ids.achievement_and_why_do_we_need_the_keys, SLManager.GetOpenedChestsCount, 1),
-        (Ids.achievement_there_is_no_such_thing_as_difficult_lock_for_me, SLManager.GetOpenedChestsCount, 50),
-        (Ids.achievement_safecracker_master, SLManager.GetOpenedChestsCount, 200),
-        (Ids.achievement_gotta_find_em_all, SLManager.GetOpenedItems, 16),
-        (Ids.achievement_going_for_a_walk, SLManager.GetOverallDistance, 1000),
-        (Ids.achievement_scramble, SLManager.GetOverallDistance, 5000),
-        (Ids.achievement_sweat_on_my_shirt, SLManager.GetOverallDistance, 10000),
-        (Ids.achievement_cardio, SLManager.GetOverallDistance, 25000),
-        (Ids.achievement_run_baby_run, SLManager.GetOverallDistance, 50000),
-        (Ids.achievement_nothing_can_stop_me, SLManager.GetDistanceWithoutDamage, 1000),
-        (Ids.achievement_nice_buisiness, SLManager.GetSpentCrystals, 100),
-        (Ids.achievement_somebody_call_a_taxi, SLManager.GetDeathCount, 50),
-        (Ids.achievement_easy_as_pie, SLManager.GetOverallProgress, 1),
-    };
+    // Cases opened for each cases achievement.
+    static readonly (string id, int count)[] cases = { (Ids.achievement_and_why_do_we_need_the_keys, 1),
+        (Ids.achievement_there_is_no_such_thing_as_difficult_lock_for_me, 50), (Ids.achievement_safecracker_master, 200) };
 
     public static Action waitForLoadingCallback;
     public static bool IsLoaded { get; private set; } = true;
@@ -44,29 +27,19 @@ public static class GooglePlayServicesManager
         IsLoaded = false;
         SignInService.SignIn(success =>
         {
-            if (!success)
-            {
-                Loaded();
-                if (done != null) done(false);
-                return;
-            }
+            if (!success) { Loaded(); done(false); return; }
             SignInService.ReadCloudSave((found, bytes) =>
             {
-                bool reload = found && waitForLoadingCallback == null;
                 if (found)
                 {
                     SLManager.LoadData(bytes, true);
                     SLManager.items.Clear();
                     SLManager.outfitItems.Clear();
                     SLManager.dataLoaded = false;
-                    SLManager.Instance.Load();
                 }
-                else
-                    SaveGame();
                 Loaded();
-                if (done != null) done(true);
-                CheckAchievements();
-                if (reload) LoadScreen.Show("Menu");
+                done(true);
+                if (found) LoadScreen.Show("Menu");
             });
         });
     }
@@ -92,11 +65,8 @@ public static class GooglePlayServicesManager
 
     public static void QuitRequest()
     {
-        PlayerPrefs.Save();
-        if (Authenticated)
-            SignInService.WriteCloudSave(SLManager.SerializeData(), ok => Application.Quit());
-        else
-            Application.Quit();
+        SaveGame();
+        Application.Quit();
     }
 
     public static void ShowAchievements()
@@ -104,49 +74,37 @@ public static class GooglePlayServicesManager
         SignInService.ShowAchievements();
     }
 
+    // Unlocks again what the saved progress has earned.
     public static void CheckAchievements()
     {
-        if (!Authenticated || SLManager.data == null) return;
-        bool allGold = true;
+        if (!Authenticated) return;
+        if (SLManager.GetLevelStatus(0, 0) >= Status.Star1) LevelCompletedAchievement();
         for (int z = 0; z < zones.Length; z++)
-        {
-            Status status = SLManager.GetZoneStatus(z);
-            if (status >= Status.Star1) ZoneCompletedAchievement((ZoneType)z, status);
-            allGold &= status == Status.Star5;
-        }
-        if (allGold) Unlock(Ids.achievement_masterpiece);
-        foreach (var c in counters)
-            if (c.stat() >= c.min) Unlock(c.id);
+            if (SLManager.GetZoneStatus(z) >= Status.Star1) ZoneCompletedAchievement((ZoneType)z, SLManager.GetZoneStatus(z));
+        CasesOpenedAchievement();
+        AllItemsFoundAchievement();
     }
 
     public static void LevelCompletedAchievement()
     {
         Unlock(Ids.achievement_easy_as_pie);
-        if (SLManager.GetDifficulty() == Difficulty.Hard) Unlock(Ids.achievement_challenge_accepted);
-        if (Inventory.equipedItem == null) Unlock(Ids.achievement_travel_light);
     }
 
     public static void ZoneCompletedAchievement(ZoneType zone, Status status)
     {
         Unlock(zones[(int)zone]);
         if (status == Status.Star5) Unlock(goldZones[(int)zone]);
-        if (SLManager.GetDifficulty() == Difficulty.Hard) Unlock(Ids.achievement_hard_run);
     }
 
     public static void CasesOpenedAchievement()
     {
-        CheckCounters(SLManager.GetOpenedChestsCount);
+        foreach (var c in cases)
+            if (SLManager.GetOpenedChestsCount() >= c.count) Unlock(c.id);
     }
 
     public static void AllItemsFoundAchievement()
     {
-        CheckCounters(SLManager.GetOpenedItems);
-    }
-
-    static void CheckCounters(Func<int> stat)
-    {
-        foreach (var c in counters)
-            if (c.stat == stat && c.stat() >= c.min) Unlock(c.id);
+        if (SLManager.GetOpenedItems() >= 16) Unlock(Ids.achievement_gotta_find_em_all);
     }
 
     static void Unlock(string id)

@@ -820,7 +820,7 @@ public class Inventory : MonoBehaviour
             else
                 slots[i].gameObject.SetActive(false);
             
-            if (slots[i].item is Wearable && ((Wearable) slots[i].item).ability.Length > 0)
+            if (slots[i].gameObject.activeSelf && slots[i].item is Wearable && ((Wearable) slots[i].item).ability.Length > 0)
             {
                 counter--;
                 slots[i].gameObject.SetActive(false);

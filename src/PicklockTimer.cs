@@ -35,11 +35,4 @@ public class PicklockTimer : MonoBehaviour
             canvasGroup.alpha = 0;
         MenuEvents.OnCaseEndOpening(success);
     }
-
-    public void OnDestroy()
-    {
-        MenuEvents.CaseStartOpening -= OnCaseStartOpening;
-        if (Instance == this)
-            Instance = null;
-    }
 }

@@ -167,8 +167,8 @@ public class ShopController : MonoBehaviour, IDragHandler, IEndDragHandler, IPoi
             }
         }
 
-        MenuEvents.OnAddCash(-payment);
         SLManager.AddSpentCrystals(payment);
+        MenuEvents.OnAddCash(-payment);
         MenuEvents.OnStatsUpdate();
         Reset();
         footerButton.interactable = false;
@@ -189,8 +189,8 @@ public class ShopController : MonoBehaviour, IDragHandler, IEndDragHandler, IPoi
             }
         }
 
-        AddBalance(-payment);
         SLManager.AddSpentCrystals(payment);
+        AddBalance(-payment);
         Reset();
     }
 

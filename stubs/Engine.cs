@@ -164,6 +164,14 @@ namespace UnityEngine
             if (constraints == RigidbodyConstraints.FreezeAll || isKinematic) return;
             velocity = velocity + new Vector3(x, y, z) * (Host.FrameTime / mass);
         }
+        // Plain physics for a frame: moves by velocity and slows by drag (no gravity, no collisions).
+        internal void Tick(float dt)
+        {
+            if (constraints == RigidbodyConstraints.FreezeAll || isKinematic) return;
+            transform.position += velocity * dt;
+            velocity *= 1 / (1 + drag * dt);
+            angularVelocity *= 1 / (1 + angularDrag * dt);
+        }
     }
 
     public sealed class Camera : Behaviour

@@ -73,9 +73,9 @@ namespace UnityEngine
         public static void Wait(float seconds) => Step((int)Math.Ceiling(seconds / FrameTime - 1e-4));
         public static void NextFrame(Action action) => nextFrame.Add(action);
         public static void PressKey(KeyCode key) => Input.pendingKeys.Add(key);
-        public static void TouchBegin(Vector2 screenPosition) => Input.events.Enqueue((TouchPhase.Began, screenPosition));
-        public static void TouchMove(Vector2 screenPosition) => Input.events.Enqueue((TouchPhase.Moved, screenPosition));
-        public static void TouchEnd() => Input.events.Enqueue((TouchPhase.Ended, Vector2.zero));
+        public static void TouchBegin(Vector2 screenPosition, int fingerId = 0) => Input.events.Enqueue((TouchPhase.Began, screenPosition, fingerId));
+        public static void TouchMove(Vector2 screenPosition, int fingerId = 0) => Input.events.Enqueue((TouchPhase.Moved, screenPosition, fingerId));
+        public static void TouchEnd(int fingerId = 0) => Input.events.Enqueue((TouchPhase.Ended, Vector2.zero, fingerId));
 
         public static Vector2 ScreenPoint(GameObject go)
         {
@@ -128,20 +128,24 @@ namespace UnityEngine
             var actions = nextFrame.ToArray(); nextFrame.Clear();
             foreach (var a in actions) Guard(a);
 
-            var bs = behaviours.ToArray();
-            foreach (var b in bs)
+            for (int i = 0; i < behaviours.Count; i++) // by index: what a Start makes starts this frame too
+            {
+                var b = behaviours[i];
                 if (!b.started && b.onEnabled && !b.destroyed && b.go.activeInHierarchy)
                 {
                     b.started = true;
                     if (Call(b, "Start") is IEnumerator e) StartCoroutine(b, e, "Start");
                 }
-            bs = behaviours.ToArray();
+            }
+            var bs = behaviours.ToArray();
             foreach (var b in bs) if (b.started && b.onEnabled && !b.destroyed) Call(b, "Update");
             foreach (var b in bs) if (b.started && b.onEnabled && !b.destroyed) Call(b, "LateUpdate");
 
             foreach (var g in objects.ToArray())
                 if (g.activeInHierarchy)
-                    foreach (var c in g.comps.ToArray()) if (c is Animator an && an.enabled && !an.destroyed) an.Tick(FrameTime);
+                    foreach (var c in g.comps.ToArray())
+                        if (c is Animator an && an.enabled && !an.destroyed) an.Tick(FrameTime);
+                        else if (c is Rigidbody rb && !rb.destroyed) rb.Tick(FrameTime);
 
             RunCoroutines(false);
             RunInvokes();
@@ -568,45 +572,47 @@ namespace UnityEngine
     public static class Input
     {
         internal static HashSet<KeyCode> pendingKeys = new HashSet<KeyCode>(), keys = new HashSet<KeyCode>();
-        internal static readonly Queue<(TouchPhase phase, Vector2 pos)> events = new Queue<(TouchPhase, Vector2)>();
-        static Touch touch;
-        static bool touching;
+        internal static readonly Queue<(TouchPhase phase, Vector2 pos, int finger)> events = new Queue<(TouchPhase, Vector2, int)>();
+        static readonly List<Touch> touches = new List<Touch>(); // in the order the fingers went down
         internal static Vector3 mouse;
 
         public static bool GetKeyDown(KeyCode key) => keys.Contains(key);
         public static bool GetKey(KeyCode key) => keys.Contains(key);
-        public static int touchCount => touching ? 1 : 0;
+        public static int touchCount => touches.Count;
         public static Touch GetTouch(int index)
         {
-            if (!touching || index != 0) throw new ArgumentException("Index out of bounds.");
-            return touch;
+            if (index < 0 || index >= touches.Count) throw new ArgumentException("Index out of bounds.");
+            return touches[index];
         }
         public static Vector3 mousePosition => mouse;
-        public static bool GetMouseButtonDown(int button) => button == 0 && touching && touch.phase == TouchPhase.Began;
-        public static bool GetMouseButton(int button) => button == 0 && touching;
-        public static bool GetMouseButtonUp(int button) => button == 0 && touching && touch.phase == TouchPhase.Ended;
+        public static bool GetMouseButtonDown(int button) => button == 0 && touches.Count > 0 && touches[0].phase == TouchPhase.Began;
+        public static bool GetMouseButton(int button) => button == 0 && touches.Count > 0;
+        public static bool GetMouseButtonUp(int button) => button == 0 && touches.Count > 0 && touches[0].phase == TouchPhase.Ended;
 
-        internal static void Clear() { pendingKeys.Clear(); keys.Clear(); events.Clear(); touching = false; touch = default; mouse = Vector3.zero; }
+        internal static void Clear() { pendingKeys.Clear(); keys.Clear(); events.Clear(); touches.Clear(); mouse = Vector3.zero; }
 
+        // Each frame: ended touches go, the others turn Stationary; then the queued events apply, one per finger.
         internal static void Advance()
         {
             keys = pendingKeys; pendingKeys = new HashSet<KeyCode>();
-            if (touching && touch.phase == TouchPhase.Ended) touching = false;
-            touch.deltaPosition = Vector2.zero;
-            touch.deltaTime = Host.FrameTime;
-            if (events.Count > 0)
+            touches.RemoveAll(t => t.phase == TouchPhase.Ended);
+            for (int i = 0; i < touches.Count; i++)
+                touches[i] = new Touch { fingerId = touches[i].fingerId, position = touches[i].position, deltaTime = Host.FrameTime, tapCount = 1, phase = TouchPhase.Stationary };
+            var done = new HashSet<int>();
+            while (events.Count > 0 && done.Add(events.Peek().finger))
             {
-                var (phase, pos) = events.Dequeue();
+                var (phase, pos, finger) = events.Dequeue();
+                int i = touches.FindIndex(t => t.fingerId == finger);
+                var touch = i >= 0 ? touches[i] : default;
                 if (phase == TouchPhase.Began)
                 {
-                    touching = true;
-                    touch = new Touch { fingerId = 0, position = pos, deltaPosition = Vector2.zero, deltaTime = Host.FrameTime, tapCount = 1, phase = TouchPhase.Began };
+                    touch = new Touch { fingerId = finger, position = pos, deltaTime = Host.FrameTime, tapCount = 1, phase = TouchPhase.Began };
+                    if (i < 0) touches.Add(touch); else touches[i] = touch;
                 }
-                else if (touching && phase == TouchPhase.Moved) { touch.deltaPosition = pos - touch.position; touch.position = pos; touch.phase = TouchPhase.Moved; }
-                else if (touching && phase == TouchPhase.Ended) touch.phase = TouchPhase.Ended;
+                else if (i >= 0 && phase == TouchPhase.Moved) { touch.deltaPosition = pos - touch.position; touch.position = pos; touch.phase = TouchPhase.Moved; touches[i] = touch; }
+                else if (i >= 0 && phase == TouchPhase.Ended) { touch.phase = TouchPhase.Ended; touches[i] = touch; }
             }
-            else if (touching) touch.phase = TouchPhase.Stationary;
-            if (touching) mouse = touch.position;
+            if (touches.Count > 0) mouse = touches[0].position;
         }
     }
 
