@@ -18,9 +18,7 @@ public class MenuOptionsTests : GameTest
     static void Restart(bool fresh = false)
     {
         if (fresh) { PlayerPrefs.DeleteAll(); SignInService.SignOut(); }
-        PlayerPrefs.Save();
-        SLManager.data = null; SLManager.dataLoaded = false; SLManager.items.Clear(); SLManager.outfitItems.Clear();
-        Host.Reset();
+        Relaunch();
         StartMenu();
     }
 
