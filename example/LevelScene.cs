@@ -274,7 +274,9 @@ public static class LevelScene
         f.panel = panel.gameObject.AddComponent<CanvasGroup>();
         f.headerText = B.Text("FinalHeader", panel);
         f.levelResult = B.UI("LevelResult", panel);
+        var star = new Sprite { name = "star" }; // named, so that the program's "show" lists the stars won
         f.stars = Enumerable.Range(1, 5).Select(i => B.Image("Star" + i, f.levelResult.transform)).ToArray();
+        foreach (var s in f.stars) s.sprite = star;
         f.caseReward = B.UI("CaseReward", f.levelResult.transform);
         f.caseImage = B.Image("CaseImage", f.caseReward.transform);
         f.endlessResult = B.UI("EndlessResult", panel);

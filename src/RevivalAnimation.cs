@@ -117,6 +117,7 @@ public class RevivalAnimation : MonoBehaviour {
             potion.count--;
             count.text = potion.count.ToString();
             SLManager.DeleteItem(potion);
+            SLManager.SetEquipedItem(Inventory.equipedItem);
         } else {
             ShopController.Instance.AddBalance(-revivalCost);
         }
