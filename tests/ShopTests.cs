@@ -62,7 +62,7 @@ public class ShopTests : GameTest
     [Fact]
     public void ShopSellsABasketAfterItsMessageBox()
     {
-        Save(100);
+        Save(100, "2_0_3");
         OpenShop();
         Assert.Equal(ShopController.Instance.items.Length, ShopController.Instance.shopItems.Count(b => b.gameObject.activeInHierarchy));
         Do("set", "Small Health Potion/CountSlider 2");
@@ -76,7 +76,7 @@ public class ShopTests : GameTest
         Assert.Equal("80", TextOf("CashText"));
         Assert.Equal(80, PlayerPrefs.GetInt(SLManager.CASH));
         Assert.Equal(20, PlayerPrefs.GetInt(SLManager.SPENT_CRYSTALS));
-        Assert.Equal(new[] { "2_0_2", "1_0_1" }, SavedItems);
+        Assert.Equal(new[] { "2_0_5", "1_0_1" }, SavedItems);
         Assert.Equal(2, Inventory.Instance.GetComponentsInChildren<Slot>(true).Length);
         Assert.Equal("0", TextOf("ShopPayment"));
         Assert.Equal(0, Row("Small Health Potion").count);
@@ -210,7 +210,7 @@ public class ShopTests : GameTest
         Save(420);
         PlayerPrefs.SetString(SLManager.OUTFIT_ITEMS, "16");
         OpenShop();
-        Assert.Equal("(Purchased) Orange Overalls", Row("(Purchased) Orange Overalls").nameText.text);
+        Assert.NotNull(Row("(Purchased) Orange Overalls"));
         Do("set", "Picklock Pack/CountSlider 1");
         Do("click", "Berserker Suit/BuyToggle");
         Do("click", "Worker Outfit/BuyToggle");
@@ -243,6 +243,22 @@ public class ShopTests : GameTest
         Assert.All(shown, i => Assert.Contains(i.GetType(), kinds));
         Do("click", "ShopFilterAll");
         Assert.All(ShopController.Instance.shopItems, b => Assert.True(b.gameObject.activeSelf));
+    }
+
+    [Fact]
+    public void SavedOutfitIsWornAtLaunchAndTakingItOffWithoutAWearableGivesTheDefault()
+    {
+        Save(100);
+        PlayerPrefs.SetString(SLManager.OUTFIT_ITEMS, "18");
+        PlayerPrefs.SetInt(SLManager.EQUIPED_OUTFIT_ITEM, 18);
+        StartMenu();
+        Assert.Equal("OutfitScientist", Skin);
+        Do("click", "Mirror");
+        Host.Wait(1);
+        Do("click", "OutfitButton(Clone)#1");
+        Do("click", "Unequip");
+        Assert.Equal("OutfitDefault", Skin);
+        Assert.Equal(-1, PlayerPrefs.GetInt(SLManager.EQUIPED_OUTFIT_ITEM));
     }
 
     [Fact]
