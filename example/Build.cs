@@ -61,42 +61,38 @@ public static class Build
 
     public static T Add<T>(string name, Transform parent) where T : Component => Obj(name, parent).AddComponent<T>();
 
-    // A listener as the editor saves it (see PersistentCall): control's event calls target.method.
-    public static PersistentCall Call(Component control, Component target, string method, bool onClick = false)
-    {
-        var c = control.gameObject.AddComponent<PersistentCall>();
-        c.control = control; c.target = target; c.method = method; c.onClick = onClick;
-        return c;
-    }
-
     // Sets a private [SerializeField] field, as the editor does.
     public static void Set(object o, string field, object value) =>
         o.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(o, value);
-}
 
-// A persistent call as the editor stores it on a scene or prefab control: made when the object wakes, so a copy made by Instantiate
-// calls its own copy of the target. With onClick it is heard on the click itself, so code that clears the runtime listeners keeps it.
-public class PersistentCall : MonoBehaviour, IPointerClickHandler
-{
-    public Component control, target;
-    public string method;
-    public bool onClick;
-
-    void Awake()
+    public static GameObject UIPrefab(string name)
     {
-        if (onClick) return;
-        if (control is Button b) b.onClick.AddListener(() => Fire(null));
-        else if (control is Toggle t) t.onValueChanged.AddListener(v => Fire(v));
-        else if (control is Slider s) s.onValueChanged.AddListener(v => Fire(v));
+        var g = Host.Prefab(name);
+        g.AddComponent<RectTransform>();
+        return g;
     }
 
-    public void OnPointerClick(PointerEventData e) { if (onClick) Fire(null); }
-
-    void Fire(object arg)
+    // A shop row: icon, name, price and either a count slider (consumables, cases, schemes) or a buy toggle (wearables, outfits).
+    public static T ShopButtonPrefab<T>() where T : ShopButton
     {
-        MethodInfo m = null;
-        foreach (var c in target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
-            if (c.Name == method && (m == null || c.GetParameters().Length == (arg == null ? 0 : 1))) m = c;
-        m.Invoke(target, m.GetParameters().Length == 0 ? null : new[] { arg });
+        var g = UIPrefab(typeof(T).Name);
+        g.AddComponent<LayoutElement>();
+        var b = g.AddComponent<T>();
+        b.icon = Image("Icon", g.transform);
+        b.nameText = Text("Name", g.transform);
+        b.priceText = Text("Price", g.transform);
+        if (b is ShopButtonConsumable c)
+        {
+            c.slider = Slider("CountSlider", g.transform, 0);
+            c.slider.wholeNumbers = true;
+            c.countText = Text("CountText", g.transform, "0");
+            c.slider.onValueChanged.AddPersistentListener(c, "OnValueChanged");
+        }
+        else if (b is ShopButtonWearable w)
+        {
+            w.toggle = Toggle("BuyToggle", g.transform);
+            w.toggle.onValueChanged.AddPersistentListener(w, "OnValueChanged");
+        }
+        return b;
     }
 }

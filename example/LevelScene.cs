@@ -244,8 +244,8 @@ public static class LevelScene
         shop.payText = B.Text("PayText", t, "0");
         shop.footerButton = ui.buyButton;
         shop.filterPanel = Rect(B.UI("FilterPanel", t));
-        shop.btnPrefabCons = ShopButtonPrefab<ShopButtonConsumable>("ShopButtonConsumable");
-        shop.btnPrefabWear = ShopButtonPrefab<ShopButtonWearable>("ShopButtonWearable");
+        shop.btnPrefabCons = B.ShopButtonPrefab<ShopButtonConsumable>();
+        shop.btnPrefabWear = B.ShopButtonPrefab<ShopButtonWearable>();
 
         // The level's shop sells the consumables used in a run (not the picklock pack, not the revival potion). The menu's
         // Inventory has already numbered and named these prefab assets and set their abilities (Inventory.Awake): the same
@@ -327,16 +327,9 @@ public static class LevelScene
         return s;
     }
 
-    static GameObject UIPrefab(string name)
-    {
-        var g = Host.Prefab(name);
-        g.AddComponent<RectTransform>();
-        return g;
-    }
-
     static BackpackItem BackpackItemPrefab(string name)
     {
-        var g = UIPrefab(name);
+        var g = B.UIPrefab(name);
         g.AddComponent<LayoutElement>();
         var toggle = g.AddComponent<Toggle>();
         var b = g.AddComponent<BackpackItem>();
@@ -351,33 +344,10 @@ public static class LevelScene
 
     static StatusBarItem StatusBarItemPrefab()
     {
-        var s = UIPrefab("StatusBarItem").AddComponent<StatusBarItem>();
+        var s = B.UIPrefab("StatusBarItem").AddComponent<StatusBarItem>();
         s.icon = B.Image("Icon", s.transform);
         s.fill = B.Image("Fill", s.transform);
         return s;
-    }
-
-    static T ShopButtonPrefab<T>(string name) where T : ShopButton
-    {
-        var g = UIPrefab(name);
-        g.AddComponent<LayoutElement>();
-        var b = g.AddComponent<T>();
-        b.icon = B.Image("Icon", g.transform);
-        b.nameText = B.Text("Name", g.transform);
-        b.priceText = B.Text("Price", g.transform);
-        if (b is ShopButtonConsumable c)
-        {
-            c.countText = B.Text("Count", g.transform, "0");
-            c.slider = B.Slider("CountSlider", g.transform);
-            c.slider.wholeNumbers = true;
-            c.slider.onValueChanged.AddPersistentListener(c, "OnValueChanged");
-        }
-        if (b is ShopButtonWearable w)
-        {
-            w.toggle = g.AddComponent<Toggle>();
-            w.toggle.onValueChanged.AddPersistentListener(w, "OnValueChanged");
-        }
-        return b;
     }
 
     static FlyingPicklock FlyingPicklockPrefab()

@@ -286,8 +286,8 @@ public static class MenuScene
         shop.nameText = B.Text("ShopItemName", menu.shopPanel.transform);
         shop.payText = B.Text("ShopPayment", menu.shopPanel.transform, "0");
         shop.footerButton = menu.footerButton;
-        shop.btnPrefabCons = ShopButtonPrefab<ShopButtonConsumable>();
-        shop.btnPrefabWear = ShopButtonPrefab<ShopButtonWearable>();
+        shop.btnPrefabCons = B.ShopButtonPrefab<ShopButtonConsumable>();
+        shop.btnPrefabWear = B.ShopButtonPrefab<ShopButtonWearable>();
         shop.items = data.consumables.Cast<ItemPrefab>().Concat(cases).Concat(data.premiumWearables).Concat(data.schemes)
             .Concat(data.outfits.Skip(1)).ToArray();
         shop.shopItems = new ShopButton[0];
@@ -438,7 +438,7 @@ public static class MenuScene
             p.itemChemicalResist = B.Text(name + "Chemical", p.transform);
             p.diffResist = new[] { "Physical", "Thermal", "Electrical", "Chemical" }.Select(r => B.Text(name + "Diff" + r, p.transform)).ToArray();
         }
-        if (button != null) B.Call(B.Button(name + (button == "RemoveItem" ? "Remove" : "Trade"), p.transform), p, button);
+        if (button != null) B.Button(name + (button == "RemoveItem" ? "Remove" : "Trade"), p.transform).onClick.AddPersistentListener(p, button);
         return p;
     }
 
@@ -464,23 +464,16 @@ public static class MenuScene
         B.Text("DontShowAgainLabel", mb.toggle.transform, "#DontShowAgain", true);
         mb.children = new[] { message.gameObject, yesNo.gameObject, mb.buttonOk.gameObject, item.gameObject, check.gameObject };
         mb.audioSource = box.gameObject.AddComponent<AudioSource>();
-        B.Call(mb.buttonOk, mb, "Hide", true);
-        B.Call(mb.buttonNo, mb, "Hide", true);
+        mb.buttonOk.onClick.AddPersistentListener(mb, "Hide");
+        mb.buttonNo.onClick.AddPersistentListener(mb, "Hide");
     }
 
     // ---- prefabs the UI instantiates ----
 
-    static GameObject UIPrefab(string name)
-    {
-        var g = Host.Prefab(name);
-        g.AddComponent<RectTransform>();
-        return g;
-    }
-
     // An inventory slot: a toggle in the slots' group, its icon, equipped mark and count; dragged into the craft slots in craft mode.
     static GameObject SlotPrefab()
     {
-        var g = UIPrefab("Slot");
+        var g = B.UIPrefab("Slot");
         g.AddComponent<Image>();
         var toggle = g.AddComponent<Toggle>();
         g.AddComponent<LayoutElement>();
@@ -492,37 +485,13 @@ public static class MenuScene
         slot.icon = B.Image("Icon", g.transform);
         slot.mark = B.Image("Mark", g.transform);
         slot.countText = B.Text("Count", g.transform);
-        B.Call(toggle, slot, "OnSelected");
+        toggle.onValueChanged.AddPersistentListener(slot, "OnSelected");
         return g;
-    }
-
-    // A shop row: icon, name, price and either a count slider (consumables, cases, schemes) or a buy toggle (wearables, outfits).
-    static T ShopButtonPrefab<T>() where T : ShopButton
-    {
-        var g = UIPrefab(typeof(T).Name);
-        g.AddComponent<LayoutElement>();
-        var b = g.AddComponent<T>();
-        b.icon = B.Image("Icon", g.transform);
-        b.nameText = B.Text("Name", g.transform);
-        b.priceText = B.Text("Price", g.transform);
-        if (b is ShopButtonConsumable c)
-        {
-            c.slider = B.Slider("CountSlider", g.transform, 0);
-            c.slider.wholeNumbers = true;
-            c.countText = B.Text("CountText", g.transform, "0");
-            B.Call(c.slider, c, "OnValueChanged");
-        }
-        else if (b is ShopButtonWearable w)
-        {
-            w.toggle = B.Toggle("BuyToggle", g.transform);
-            B.Call(w.toggle, w, "OnValueChanged");
-        }
-        return b;
     }
 
     static OutfitButton OutfitButtonPrefab()
     {
-        var g = UIPrefab("OutfitButton");
+        var g = B.UIPrefab("OutfitButton");
         g.AddComponent<Image>();
         var toggle = g.AddComponent<Toggle>();
         g.AddComponent<LayoutElement>();
@@ -535,7 +504,7 @@ public static class MenuScene
 
     static Ticker TickerPrefab()
     {
-        var g = UIPrefab("Ticker");
+        var g = B.UIPrefab("Ticker");
         ((RectTransform)g.transform).sizeDelta = new Vector2(Screen.width, 0); // a tip's line, as its size fitter lays it out
         var t = g.AddComponent<Ticker>();
         t.tickerText = g.AddComponent<Text>();
