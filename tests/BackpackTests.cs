@@ -36,7 +36,6 @@ public class BackpackTests : GameTest
     static string[] Counts => Items.Where(b => b.item is Consumable).Select(b => b.count.text).ToArray();
     static Ability[] Status => Find("StatusBar").GetComponentsInChildren<StatusBarItem>().Select(s => s.ability).ToArray();
     static bool CanUse => Find("UseButton").GetComponent<Button>().interactable;
-    static string[] SavedItems => Enumerable.Range(0, PlayerPrefs.GetInt(SLManager.ITEM_COUNT)).Select(i => PlayerPrefs.GetString("ITEM_" + i)).ToArray();
     static void Use(string item) { Do("click", item); Do("click", "UseButton"); }
     static void Run(float seconds) { Do("click", "PauseButton"); Host.Wait(seconds); Do("click", "PauseButton"); }
     // Health a 10-point physical hit takes.

@@ -23,7 +23,6 @@ public class CraftTests : GameTest
 
     static void DoubleTap(string slot) { Do("click", slot); Do("click", slot); }
     static bool CreateEnabled => Find("FooterButton").GetComponent<Button>().interactable;
-    static string[] SavedItems => Enumerable.Range(0, PlayerPrefs.GetInt(SLManager.ITEM_COUNT)).Select(i => PlayerPrefs.GetString("ITEM_" + i)).ToArray();
     static Item[] Shown() => Inventory.Instance.slots.Where(s => s.gameObject.activeSelf).Select(s => s.item).ToArray();
 
     [Fact]

@@ -46,7 +46,6 @@ public class EndlessAndDeathTests : GameTest
         WaitForFinalScreen();
     }
 
-    static string[] SavedItems => Enumerable.Range(0, PlayerPrefs.GetInt(SLManager.ITEM_COUNT)).Select(i => PlayerPrefs.GetString("ITEM_" + i)).ToArray();
     static float Speed => Player.Instance.animator.GetFloat("Blend");
 
     [Fact]

@@ -72,6 +72,8 @@ public abstract class GameTest : IDisposable
     protected static void Do(string command, string arg = "") => Program.Run(command, arg);
     protected static GameObject Find(string name) => Program.Find(name);
     protected static string TextOf(string name) => Find(name).GetComponent<Text>().text;
+    // The items as the save holds them.
+    protected static string[] SavedItems => Enumerable.Range(0, PlayerPrefs.GetInt(SLManager.ITEM_COUNT)).Select(i => PlayerPrefs.GetString("ITEM_" + i)).ToArray();
 
     protected static void StartMenu()
     {

@@ -20,7 +20,6 @@ public class InventoryTests : GameTest
     }
 
     static Inventory Inv => Inventory.Instance;
-    static string[] SavedItems => Enumerable.Range(0, PlayerPrefs.GetInt(SLManager.ITEM_COUNT)).Select(i => PlayerPrefs.GetString("ITEM_" + i)).ToArray();
     static Item[] Shown() => Inv.slots.Where(s => s.gameObject.activeSelf).Select(s => s.item).ToArray();
 
     static void OpenInventory(int picklocks = 5)

@@ -48,7 +48,6 @@ public class ShopTests : GameTest
     static ShopButton Row(string name) => Find(name).GetComponent<ShopButton>();
     static int Max(string name) => (int)Row(name).GetComponent<ShopButtonConsumable>().slider.maxValue;
     static bool On(string name) => Row(name).GetComponent<ShopButtonWearable>().toggle.isOn;
-    static string[] SavedItems => Enumerable.Range(0, PlayerPrefs.GetInt(SLManager.ITEM_COUNT)).Select(i => PlayerPrefs.GetString("ITEM_" + i)).ToArray();
     static string Skin => Inventory.Instance.characterSkin.sharedMesh?.name;
 
     // The store's word that a pack was paid for (the stand-in never gives it: only a test does).
