@@ -12,6 +12,7 @@ public static class LevelScene
 {
     // GeneratorData.editorMode as set in the inspector: the level generator for LevelInfo.zone/level at the saved
     // difficulty (Space makes a level, Return saves it) instead of a run; GeneratorLoad (Generator.load) opens that level's file first.
+    // The start's switches set them (Program.Main: `generator`, `generator load`).
     public static bool GeneratorMode, GeneratorLoad;
 
     public static void Build()
@@ -120,6 +121,7 @@ public static class LevelScene
             data.level = LevelInfo.level;
             data.difficulty = SLManager.GetDifficulty();
             data.startSpeed = 10;
+            foreach (var chance in typeof(Traps.TrapSettings).GetFields().Where(f => f.Name.EndsWith("_CHANCE"))) chance.SetValue(null, 0.5f);
         }
         var lg = gen.AddComponent<LevelGenerator>();
         lg.progressBar = progressBar;

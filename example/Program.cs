@@ -15,8 +15,10 @@ public static class Program
     const int Frames = 10; // run after each command, so its effects show
     static readonly Dictionary<Component, string> shown = new Dictionary<Component, string>();
 
-    public static void Main()
+    public static void Main(string[] args)
     {
+        LevelScene.GeneratorMode = args.Contains("generator");
+        LevelScene.GeneratorLoad = args.Contains("load");
         Scenes.Register();
         Host.LoadScene("Menu");
         Host.Wait(1);

@@ -38,16 +38,6 @@ public class Generator : BaseGenerator
             speed = data.startSpeed; // Установка начальной скорости перемещения
             rooms = GetComponent<LevelGenerator>().Load(roomCount);
         }
-        // Otherwise the trap chances come from the zone's endless file of the same room block
-        else
-        {
-            TextAsset file = Resources.Load(string.Format("Levels/{0}/level_{1}_{2}", difficulty, (int)data.zone, data.level / 3 + 9)) as TextAsset;
-            foreach (string line in file.text.Split(new[] { '\n' }, System.StringSplitOptions.RemoveEmptyEntries).Skip(1))
-            {
-                string[] trap = line.Split(' ');
-                data._trapPrefabs[int.Parse(trap[0])].trap.chance = float.Parse(trap[1]);
-            }
-        }
     }
 
     protected override void Update()

@@ -182,28 +182,24 @@ public class EndlessAndDeathTests : GameTest
         string cwd = Directory.GetCurrentDirectory(), saved = Path.Combine(levels, "Normal", "level_0_0.txt");
         Host.ResourcesRoot = res;
         Directory.SetCurrentDirectory(dir);
+        var stdin = Console.In;
+        const string session = "click Map\nclick Zone0\nclick Level0\nclick FooterButton\nwait 2\n";
         try
         {
-            LevelScene.GeneratorMode = true;
-            Play(0, 0);
-            Do("key", "Space");
-            Do("key", "Return");
+            Start("click Ok\n" + session + "key Space\nkey Return\nquit\n", "generator");
             var lines = File.ReadAllLines(saved);
             Assert.Equal("0 10", lines[0]);
             Assert.Equal(11, lines.Length);
             var rooms = lines.Skip(1).Select(l => l.Split('|')).ToArray();
             Assert.All(rooms, r => Assert.Matches(@"^[0-3]:$", r[0]));
             Assert.Single(rooms[0]);
-            Assert.True(rooms.Sum(r => r.Length - 1) >= 9);
+            Assert.All(rooms.Skip(1), r => Assert.True(r.Length > 1));
             Assert.All(rooms.SelectMany(r => r.Skip(1)), t => Assert.Matches(@"^[0-5]_[0-2]_\(-?\d+\.0, (0|5|10)\.0, 0\.0\)_(True|False)$", t));
 
-            LevelScene.GeneratorLoad = true;
-            Play(0, 0);
-            Do("key", "Return");
+            Start(session + "key Return\nquit\n", "generator", "load");
             Assert.Equal(lines, File.ReadAllLines(saved));
 
-            LevelScene.GeneratorMode = LevelScene.GeneratorLoad = false;
-            Play(0, 0);
+            Start(session + "quit\n");
             Assert.Equal(GameMode.Normal, LevelInfo.gameMode);
             var room1 = Host.SceneObjects.Where(g => g.name.StartsWith("Room_")).ElementAt(1);
             Assert.Equal("Room_" + rooms[1][0].TrimEnd(':') + "(Clone)", room1.name);
@@ -212,7 +208,15 @@ public class EndlessAndDeathTests : GameTest
         finally
         {
             LevelScene.GeneratorMode = LevelScene.GeneratorLoad = false;
+            Console.SetIn(stdin);
             Directory.SetCurrentDirectory(cwd);
         }
+    }
+
+    // The example's start with its switches, reading the commands given.
+    static void Start(string commands, params string[] args)
+    {
+        Console.SetIn(new StringReader(commands));
+        Program.Main(args);
     }
 }
