@@ -145,7 +145,7 @@ public class ItemPrefabs
         for (int i = 0; i < Outfits.Length; i++)
         {
             var o = Host.Prefab(Outfits[i].name).AddComponent<OutfitPrefab>();
-            o.outfit = new Outfit { id = i == 0 ? 0 : 15 + i, price = Outfits[i].price, Mesh = new Mesh { name = Outfits[i].name }, GlowColor = Outfits[i].glow, StreaksColor = Outfits[i].glow };
+            o.outfit = new Outfit { id = i == 0 ? 0 : 100 + i, price = Outfits[i].price, Mesh = new Mesh { name = Outfits[i].name }, GlowColor = Outfits[i].glow, StreaksColor = Outfits[i].glow };
             p.outfits.Add(o);
         }
         return p;

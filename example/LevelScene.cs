@@ -280,7 +280,6 @@ public static class LevelScene
         f.stars = Enumerable.Range(1, 5).Select(i => B.Image("Star" + i, f.levelResult.transform)).ToArray();
         foreach (var s in f.stars) s.sprite = star;
         f.caseReward = B.UI("CaseReward", f.levelResult.transform);
-        f.caseImage = B.Image("CaseImage", f.caseReward.transform);
         f.endlessResult = B.UI("EndlessResult", panel);
         var e = f.endlessResult.transform;
         f.distanceText = B.Text("FinalDistance", e);

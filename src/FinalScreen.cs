@@ -18,7 +18,6 @@ public class FinalScreen : MonoBehaviour
     public GameObject levelResult;
     public Image[] stars;
     public GameObject caseReward;
-    public Image caseImage;
     public GameObject endlessResult;
     public Text distanceText;
     public Text recordText;
@@ -58,8 +57,6 @@ public class FinalScreen : MonoBehaviour
             for (int i = 0; i < f.stars.Length; i++)
                 f.stars[i].gameObject.SetActive(i < (int)LevelGenerator.status);
             f.caseReward.SetActive(reward);
-            if (reward && Inventory.Instance != null)
-                f.caseImage.sprite = Inventory.Instance.casePrefabs[zone]._case.icon;
         }
         if (endless)
         {

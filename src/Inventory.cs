@@ -131,6 +131,8 @@ public class Inventory : MonoBehaviour
         {
             if(equipedOutfitId < itemPrefabs.Count)
                 equipedOutfit = itemPrefabs.Select(p => p.item).OfType<Wearable>().First(w1 => w1.Id == equipedOutfitId);
+            else if(equipedOutfitId < itemPrefabs.Count + premiumItemPrefabs.Count)
+                equipedOutfit = premiumItemPrefabs.Select(p => p.item).OfType<Wearable>().First(w1 => w1.Id == equipedOutfitId);
             else if(equipedOutfitId >= 1000)
                 equipedOutfit = craftItemPrefabs.Select(p => p.item).OfType<Wearable>().First(w1 => w1.Id == equipedOutfitId);
             else
@@ -693,10 +695,10 @@ public class Inventory : MonoBehaviour
         var crystalsCount = (int) picklocksTradeSlider.value;
         var price = crystalsCount*CRYSTAL_PRICE;
         picklockCount -= price;
+        SLManager.AddCollectedCrystals(crystalsCount);
         MenuEvents.OnAddCash(crystalsCount);
 
         SLManager.SetPicklocks(picklockCount);
-        SLManager.AddCollectedCrystals(crystalsCount);
 
         ResetPicklocksTradePanel();
     }

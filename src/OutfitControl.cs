@@ -40,7 +40,7 @@ public class OutfitControl : MonoBehaviour
 		zoomButton.SetActive (false);
 
 		for (int i = 1; i < (outfitPrefabs.Count); i++) {
-			outfitPrefabs [i].item.id = 15 + i;
+			outfitPrefabs [i].item.id = 100 + i;
 			outfitPrefabs [i].Start ();
 		}
 	}

@@ -147,6 +147,23 @@ public class EndlessAndDeathTests : GameTest
         Assert.Equal(100, PlayerPrefs.GetInt(SLManager.CASH));
     }
 
+    // The revival starts the traps again: level_3_0's one-beam laser, switched off by the death, hurts again.
+    [Fact]
+    public void RevivalTurnsTheOneBeamLaserBackOn()
+    {
+        PlayerPrefs.SetString(SLManager.GUIDE, "False");
+        PlayerPrefs.SetInt("ZONE_ID_3_Normal", 1);
+        PlayerPrefs.SetInt("LEVEL_ID_3_0_Normal", 1);
+        Play(3, 0);
+        Player.Instance.health = 10;
+        WaitForFinalScreen();
+        var beam = Find("Laser1(Clone)/Beam0").GetComponent<Collider>();
+        Assert.False(beam.enabled);
+        Do("click", "ReviveButton");
+        Host.Wait(2.5f);
+        Assert.True(beam.enabled);
+    }
+
     // Without a potion the revival costs the potion's price (60) in crystals; short of them the button is off.
     [Theory]
     [InlineData(100, true)]

@@ -194,6 +194,7 @@ public class InventoryTests : GameTest
         Assert.Equal(5, PlayerPrefs.GetInt(SLManager.PICKLOCKS));
         Assert.Equal(103, PlayerPrefs.GetInt(SLManager.CASH));
         Assert.Equal(3, PlayerPrefs.GetInt(SLManager.COLLECTED_CRYSTALS));
+        Assert.Equal("3", TextOf("CrystalsCollected"));
     }
 
     [Theory]

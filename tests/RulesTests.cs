@@ -82,7 +82,7 @@ public class RulesTests : GameTest
     [Fact]
     public void SaveRoundTripRewritesThePrefs()
     {
-        SLManager.data = new Data { difficulty = 0, cashCount = 77, picklocksCount = 4, stringOutfitItems = "16" };
+        SLManager.data = new Data { difficulty = 0, cashCount = 77, picklocksCount = 4, stringOutfitItems = "101" };
         SLManager.data.levels[0][2][3] = 5;
         SLManager.data.stringItems.Add("Wearable_3_1_2_3_4_0");
         var bytes = SLManager.SerializeData();
@@ -97,6 +97,6 @@ public class RulesTests : GameTest
         Assert.Equal(5, PlayerPrefs.GetInt("LEVEL_ID_2_3_Easy"));
         Assert.Equal("Wearable_3_1_2_3_4_0", PlayerPrefs.GetString("ITEM_0"));
         Assert.Equal(1, PlayerPrefs.GetInt("ITEM_COUNT"));
-        Assert.Equal("16", PlayerPrefs.GetString("OUTFIT_ITEMS"));
+        Assert.Equal("101", PlayerPrefs.GetString("OUTFIT_ITEMS"));
     }
 }

@@ -48,6 +48,13 @@ public class ShopTests : GameTest
     static ShopButton Row(string name) => Find(name).GetComponent<ShopButton>();
     static int Max(string name) => (int)Row(name).GetComponent<ShopButtonConsumable>().slider.maxValue;
     static bool On(string name) => Row(name).GetComponent<ShopButtonWearable>().toggle.isOn;
+    static OutfitButton[] OpenOutfits()
+    {
+        Do("click", "Mirror");
+        Host.Wait(1);
+        return OutfitControl.Instance.GetComponentsInChildren<OutfitButton>();
+    }
+
     static string Skin => Inventory.Instance.characterSkin.sharedMesh?.name;
 
     // The store's word that a pack was paid for (the stand-in never gives it: only a test does).
@@ -127,23 +134,37 @@ public class ShopTests : GameTest
     {
         Save(100, Coat);
         PlayerPrefs.SetInt(SLManager.EQUIPED_ITEM, 0);
-        PlayerPrefs.SetString(SLManager.OUTFIT_ITEMS, "17");
+        PlayerPrefs.SetString(SLManager.OUTFIT_ITEMS, "102");
         StartMenu();
-        Do("click", "Mirror");
-        Host.Wait(1);
-        var buttons = OutfitControl.Instance.GetComponentsInChildren<OutfitButton>();
-        Assert.Equal(new[] { 0, 17, 5 }, buttons.Select(b => b.Outfit.Id));
+        var buttons = OpenOutfits();
+        Assert.Equal(new[] { 0, 102, 5 }, buttons.Select(b => b.Outfit.Id));
 
         Do("click", "OutfitButton(Clone)#1");
         Do("click", "Equip");
         Assert.Equal("OutfitWorker", Skin);
         Assert.True(buttons[1].transform.Find("Mark").GetComponent<Image>().enabled);
-        Assert.Equal(17, PlayerPrefs.GetInt(SLManager.EQUIPED_OUTFIT_ITEM));
+        Assert.Equal(102, PlayerPrefs.GetInt(SLManager.EQUIPED_OUTFIT_ITEM));
 
         Do("click", "Unequip");
         Assert.Equal("AsbestosCoat", Skin);
         Assert.False(buttons[1].transform.Find("Mark").GetComponent<Image>().enabled);
         Assert.Equal(-1, PlayerPrefs.GetInt(SLManager.EQUIPED_OUTFIT_ITEM));
+    }
+
+    // Outfits and premium wearables have ids of their own: both are listed, and a premium wearable worn as the outfit comes back at the next start.
+    [Fact]
+    public void PremiumWearableWornAsTheOutfitIsListedBesideTheOutfitsAndComesBackAfterARestart()
+    {
+        Save(100, "0_16_15_15_15_15_50"); // the Prototype Suit
+        PlayerPrefs.SetString(SLManager.OUTFIT_ITEMS, "101");
+        StartMenu();
+        var buttons = OpenOutfits();
+        Assert.Equal(new[] { 0, 101, 16 }, buttons.Select(b => b.Outfit.Id));
+        Do("click", "OutfitButton(Clone)#2");
+        Do("click", "Equip");
+        Relaunch();
+        StartMenu();
+        Assert.Equal("PrototypeSuit", Skin);
     }
 
     [Fact]
@@ -207,7 +228,7 @@ public class ShopTests : GameTest
     public void PicklockPackWearableOutfitAndSchemeGoWhereTheyBelong()
     {
         Save(420);
-        PlayerPrefs.SetString(SLManager.OUTFIT_ITEMS, "16");
+        PlayerPrefs.SetString(SLManager.OUTFIT_ITEMS, "101");
         OpenShop();
         Assert.NotNull(Row("(Purchased) Orange Overalls"));
         Do("set", "Picklock Pack/CountSlider 1");
@@ -220,7 +241,7 @@ public class ShopTests : GameTest
         Assert.Equal("15", TextOf("PicklockText"));
         Assert.Equal(15, PlayerPrefs.GetInt(SLManager.PICKLOCKS));
         Assert.Equal(new[] { "0_19_50_40_40_40_100", "3_0_1" }, SavedItems);
-        Assert.Equal("16_17", PlayerPrefs.GetString(SLManager.OUTFIT_ITEMS));
+        Assert.Equal("101_102", PlayerPrefs.GetString(SLManager.OUTFIT_ITEMS));
         Assert.NotNull(Row("(Purchased) Worker Outfit"));
         Assert.Equal(15, PlayerPrefs.GetInt(SLManager.CASH));
         Assert.Equal(405, PlayerPrefs.GetInt(SLManager.SPENT_CRYSTALS));
@@ -248,12 +269,11 @@ public class ShopTests : GameTest
     public void SavedOutfitIsWornAtLaunchAndTakingItOffWithoutAWearableGivesTheDefault()
     {
         Save(100);
-        PlayerPrefs.SetString(SLManager.OUTFIT_ITEMS, "18");
-        PlayerPrefs.SetInt(SLManager.EQUIPED_OUTFIT_ITEM, 18);
+        PlayerPrefs.SetString(SLManager.OUTFIT_ITEMS, "103");
+        PlayerPrefs.SetInt(SLManager.EQUIPED_OUTFIT_ITEM, 103);
         StartMenu();
         Assert.Equal("OutfitScientist", Skin);
-        Do("click", "Mirror");
-        Host.Wait(1);
+        OpenOutfits();
         Do("click", "OutfitButton(Clone)#1");
         Do("click", "Unequip");
         Assert.Equal("OutfitDefault", Skin);

@@ -122,9 +122,9 @@ namespace Traps
         {
             this.enabled = true;
             GetComponent<Collider>().enabled = true;
-            for (int i = 1 - id % 2; i < laserCount; i += 2)
+            for (int i = 0; i < laserCount; i++)
             {
-                colliders[i].enabled = true;
+                colliders[i].enabled = lines[i].enabled;
             }
         }
 
