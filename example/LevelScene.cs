@@ -37,13 +37,15 @@ public static class LevelScene
 
         // ---- UI ----
         var canvas = B.UI("LevelCanvas", null).transform;
+        var hud = B.UI("HUD", canvas).transform;
+        // quality's listeners start before LevelUIManager applies the saved quality (the project's script execution order)
+        var pauseButtonShadow = B.Image("PauseButtonShadow", hud).gameObject;
+        pauseButtonShadow.AddComponent<UIShadowControl>(); // quality hides it
         var uiAnimator = canvas.gameObject.AddComponent<Animator>();
-        uiAnimator.AddState("Pause", 0.3f);
-        uiAnimator.AddState("Unpause", 0.3f);
         var ui = canvas.gameObject.AddComponent<LevelUIManager>();
         ui.mixer = mixer;
+        ui.pauseButtonShadow = pauseButtonShadow;
 
-        var hud = B.UI("HUD", canvas).transform;
         var healthBar = B.Slider("HealthBar", hud, 100);
         var damageBar = B.Slider("DamageBar", hud, 100);
         var damageBarImage = B.Image("DamageBarFill", damageBar.transform);
@@ -51,8 +53,6 @@ public static class LevelScene
         ui.pauseButton = B.Button("PauseButton", hud);
         ui.pauseButton.onClick.AddPersistentListener(ui, "Pause");
         ui.pauseImage = (Image)ui.pauseButton.targetGraphic;
-        ui.pauseButtonShadow = B.Image("PauseButtonShadow", hud).gameObject;
-        ui.pauseButtonShadow.AddComponent<UIShadowControl>(); // quality hides it
         ui.distanceText = B.Text("DistanceText", hud, "0 m");
         ui.picklockText = B.Text("PicklockText", hud, "0");
         ui.statPanel = Rect(B.UI("StatPanel", hud));
@@ -100,6 +100,12 @@ public static class LevelScene
         backpack.pointer = Rect(B.UI("BackpackPointer", backpackScroll.transform));
         backpack.statusBar = statusBar;
         backpack.animator = uiAnimator;
+
+        // the "Pause" clip brings the pause menu in, the end of "Unpause" takes it away: out of use during the run
+        var pauseMenu = new[] { ui.optionsPanel.gameObject, backpackScroll.gameObject };
+        uiAnimator.AddState("Pause", 0.3f, null, new PauseMenuClip { menu = pauseMenu, show = true });
+        uiAnimator.AddState("Unpause", 0.3f, null, new PauseMenuClip { menu = pauseMenu });
+        foreach (var g in pauseMenu) g.AddComponent<DisableAfterLoad>(); // after LevelUIManager.Start has found its toggles
 
         var guide = B.UI("GuidePanel", canvas);
         ui.guidePanel = guide.AddComponent<CanvasGroup>();
@@ -316,6 +322,23 @@ public static class LevelScene
         mb.headerText2 = B.Text("MBHeader2", c[4].transform);
         mb.bodyText2 = B.Text("MBBody2", c[4].transform);
         mb.audioSource = mb.gameObject.AddComponent<AudioSource>();
+    }
+
+    // What the pause clips do to the pause menu: "Pause" shows it as it begins, "Unpause" hides it as it ends.
+    class PauseMenuClip : StateMachineBehaviour
+    {
+        public GameObject[] menu;
+        public bool show;
+
+        public override void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
+        {
+            if (show) foreach (var g in menu) g.SetActive(true);
+        }
+
+        public override void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
+        {
+            if (!show) foreach (var g in menu) g.SetActive(false);
+        }
     }
 
     static RectTransform Rect(GameObject g) => g.GetComponent<RectTransform>();

@@ -3,7 +3,6 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.Audio;
 using UnityEngine.UI;
-using UnityStandardAssets.ImageEffects;
 using B = global::Build;
 
 // The "Menu" scene as the editor holds it: the game's components wired together, blank art (null sprites, meshes and clips).
@@ -36,10 +35,6 @@ public static class MenuScene
         var camObj = B.Obj("Main Camera", null, "MainCamera");
         var cam = camObj.AddComponent<Camera>();
         camObj.transform.position = new Vector3(0, 1.5f, -5);
-        camObj.AddComponent<ColorCorrectionRamp>();
-        var ccc = camObj.AddComponent<ColorCorrectionControl>();
-        ccc.textures = new Texture[30];
-        ccc.fogColors = new Color[10];
 
         var room = B.Obj("Room").transform;
         var playerObj = B.Obj("Player", room);
@@ -89,7 +84,14 @@ public static class MenuScene
         outfitCamera.SetActive(false);
 
         // ---- UI ----
+        // The project's script execution order: Inventory and OutfitControl wake before MenuUIManager, so their panels (shown at
+        // load) leave the footer shadow on; they stand before the canvas. Quality's listener starts before MenuUIManager applies
+        // the saved quality.
+        var inventoryPanel = Panel("InventoryPanel", null, true);
+        var outfitPanel = Panel("OutfitPanel", null, true);
         ui = B.UI("UICanvas", null).transform;
+        var footerShadow = B.Image("FooterShadow", ui).gameObject;
+        footerShadow.AddComponent<UIShadowControl>();
         var menu = ui.gameObject.AddComponent<MenuUIManager>();
         menu.mixer = mixer;
         NameSprites(menu);
@@ -109,8 +111,7 @@ public static class MenuScene
         B.Text("FooterText", menu.footerButton.transform);
         menu.footerButton.interactable = false;
         menu.craftButton = B.Button("CraftButton", menu.footerPanel, menu.ShowCraftPanel);
-        menu.footerShadow = B.Image("FooterShadow", ui).gameObject;
-        menu.footerShadow.AddComponent<UIShadowControl>();
+        menu.footerShadow = footerShadow;
         menu.backButton = B.Button("BackButton", ui);
         menu.optionsButton = B.Button("OptionsButton", B.UI("OptionsButtonHolder", ui).transform, menu.Options);
         menu.zoomButton = B.Button("ZoomButton", ui);
@@ -183,7 +184,7 @@ public static class MenuScene
         menu.achievementsButton = Rt(B.Button("AchievementsButton", menu.optionsPanel, menu.ShowAchievements));
 
         // Inventory: the slots' scroll view (CraftInventoryControll hears taps on it in craft mode), the item panels, the filters.
-        menu.inventoryPanel = Panel("InventoryPanel", true);
+        menu.inventoryPanel = inventoryPanel;
         var inv = menu.inventoryPanel.gameObject.AddComponent<Inventory>();
         inv.scrollRect = Scroll("Content", menu.inventoryPanel, out var slotContent, true);
         slotContent.gameObject.AddComponent<ToggleGroup>();
@@ -295,7 +296,7 @@ public static class MenuScene
             f => shop.SetFilter(f), shop.Filter);
 
         // Outfits: the buttons' row, its description, the outfit camera, the glow behind the player.
-        menu.outfitPanel = Panel("OutfitPanel", true);
+        menu.outfitPanel = outfitPanel;
         var outfits = menu.outfitPanel.gameObject.AddComponent<OutfitControl>();
         outfits.outfitPrefabs = data.outfits;
         outfits.outfitCameraControl = outfitCameraControl;

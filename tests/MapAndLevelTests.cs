@@ -37,6 +37,7 @@ public class MapAndLevelTests : GameTest
     static void Click(params string[] names) { foreach (var n in names) Do("click", n); }
     static void Yes(string button) { Click(button, "YesButton"); Do("wait", "1.5"); }
     static bool Shown(string name) => Host.FindAny(name).activeInHierarchy;
+    static bool PauseMenuShown => Shown("OptionsPanel") || Shown("Backpack");
     static string Mark(string name) => Find(name + "/StatusMark").GetComponent<Image>().sprite.name;
     static bool PlayEnabled => Find("FooterButton").GetComponent<Button>().interactable;
     static int Stars => Enumerable.Range(1, 5).Count(i => Shown("Star" + i));
@@ -171,21 +172,24 @@ public class MapAndLevelTests : GameTest
         Save();
         Play();
         var saw = All<CircularSaw>().First();
+        Assert.False(PauseMenuShown);
         Click("PauseButton");
         float x = saw.transform.position.x;
         Do("wait", "1");
         Assert.Equal((x, false), (saw.transform.position.x, saw.enabled));
-        Click("SoundToggle");
+        Click("SoundToggle", "BackpackConsumable(Clone)");
         Assert.Equal("False", PlayerPrefs.GetString(SLManager.SOUND));
         Click("PauseButton");
         Assert.True(saw.transform.position.x < x);
+        Assert.False(PauseMenuShown);
 
-        Click("RestartButton", "NoButton");
+        Click("PauseButton", "RestartButton", "NoButton");
         Assert.False(Shown("MessageBox"));
         Assert.True(saw != null);
         Yes("RestartButton");
         Assert.True(saw == null);
         Assert.Equal(("Level", 2), (SceneManager.GetActiveScene().name, All<CircularSaw>().Length));
+        Click("PauseButton");
         Yes("MenuButton");
         Assert.Equal("Menu", SceneManager.GetActiveScene().name);
     }
@@ -206,9 +210,11 @@ public class MapAndLevelTests : GameTest
         Assert.False(Shown("GuidePanel"));
         Assert.True(saws[1].transform.position.x < x);
 
+        Click("PauseButton");
         Yes("RestartButton");
         Do("wait", "6");
         Assert.False(Shown("GuidePanel"));
+        Click("PauseButton");
         Yes("MenuButton");
         Play(start: false);
         Do("wait", "5");

@@ -37,9 +37,9 @@ public class MenuOptionsTests : GameTest
         Menu();
         Do("click", "OptionsButton");
         foreach (var o in Options) Do("click", o);
-        Assert.False(Shown("FooterShadow"));
         for (int start = 0; start < 2; start++)
         {
+            Assert.False(Shown("FooterShadow"));
             Assert.All(Options, o => Assert.False(Host.FindAny(o).GetComponent<Toggle>().isOn));
             Assert.Equal(-80f, Volume(MenuUIManager.Instance.mixer, "SoundVol"));
             Assert.Equal(-80f, Volume(MenuUIManager.Instance.mixer, "MusicVol"));
@@ -245,10 +245,10 @@ public class MenuOptionsTests : GameTest
         Do("wait", "1");
         Do("click", "PauseButton");
         foreach (var o in Options.Take(3)) Do("click", o);
-        Assert.False(Shown("PauseButtonShadow"));
         var first = LevelUIManager.Instance;
         for (int run = 0; run < 2; run++)
         {
+            Assert.False(Shown("PauseButtonShadow"));
             Assert.All(Options.Take(3), o => Assert.False(Host.FindAny(o).GetComponent<Toggle>().isOn));
             var mixer = LevelUIManager.Instance.mixer;
             Assert.Equal((-80f, -80f), (Volume(mixer, "SoundVol"), Volume(mixer, "MusicVol")));
