@@ -10,7 +10,6 @@ public class ItemPrefabs
     public List<ConsumablePrefab> consumables;      // index 23 = revival potion, 22 = picklock pack
     public List<CasePrefab> cases;                  // one per zone (10)
     public List<SchemePrefab> schemes;
-    public List<CashPrefab> cash;
     public List<OutfitPrefab> outfits;              // index 0 = default outfit
     public PicklockPrefab picklock;                 // what a case gives when it gives no item, crystals or scheme
 
@@ -42,7 +41,7 @@ public class ItemPrefabs
         {
             wearables = new List<WearablePrefab>(), craftedWearables = new List<WearablePrefab>(),
             premiumWearables = new List<PremiumWearablePrefab>(), consumables = new List<ConsumablePrefab>(),
-            cases = new List<CasePrefab>(), schemes = new List<SchemePrefab>(), cash = new List<CashPrefab>(),
+            cases = new List<CasePrefab>(), schemes = new List<SchemePrefab>(),
             outfits = new List<OutfitPrefab>()
         };
 
@@ -120,7 +119,6 @@ public class ItemPrefabs
 
         var cashPrefab = Host.Prefab("CashCrystals").AddComponent<CashPrefab>();
         cashPrefab.cash = new Cash { count = 1 };
-        p.cash.Add(cashPrefab);
         p.picklock = Host.Prefab("PicklockItem").AddComponent<PicklockPrefab>();
         p.picklock.picklock = new Picklock { count = 1 };
 

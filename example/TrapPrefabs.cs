@@ -5,7 +5,7 @@ using Traps;
 using B = Build;
 
 // The trap prefabs of the Level scene (blank art) and each zone's list in GeneratorData. A level file names a trap by its
-// index in the zone's list (/work/notes/trap-lists.md). The player's hit box spans y 0..10 at x -15: the parts tagged
+// index in the zone's list. The player's hit box spans y 0..10 at x -15: the parts tagged
 // TrapHitBox (direct children of the trap) hurt on contact, the ones with a ParticleCollision hurt while touching.
 public static class TrapPrefabs
 {

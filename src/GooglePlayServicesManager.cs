@@ -14,8 +14,9 @@ public static class GooglePlayServicesManager
         Ids.achievement_breakdown__gold, Ids.achievement_mend_wounds_not_my_call__gold, Ids.achievement_ruined__gold, Ids.achievement_hot_as_hell__gold,
         Ids.achievement_ill_never_be_a_miner__gold, Ids.achievement_finally_the_fresh_air__gold, Ids.achievement_freedom__gold };
     // Cases opened for each cases achievement.
-    static readonly (string id, int count)[] cases = { (Ids.achievement_and_why_do_we_need_the_keys, 1),
-        (Ids.achievement_there_is_no_such_thing_as_difficult_lock_for_me, 50), (Ids.achievement_safecracker_master, 200) };
+    static readonly string[] caseAchievements = { Ids.achievement_and_why_do_we_need_the_keys,
+        Ids.achievement_there_is_no_such_thing_as_difficult_lock_for_me, Ids.achievement_safecracker_master };
+    static readonly int[] caseCounts = { 1, 50, 200 };
 
     public static Action waitForLoadingCallback;
     public static bool IsLoaded { get; private set; } = true;
@@ -27,7 +28,12 @@ public static class GooglePlayServicesManager
         IsLoaded = false;
         SignInService.SignIn(success =>
         {
-            if (!success) { Loaded(); done(false); return; }
+            if (!success)
+            {
+                Loaded();
+                done(false);
+                return;
+            }
             SignInService.ReadCloudSave((found, bytes) =>
             {
                 if (found)
@@ -98,8 +104,8 @@ public static class GooglePlayServicesManager
 
     public static void CasesOpenedAchievement()
     {
-        foreach (var c in cases)
-            if (SLManager.GetOpenedChestsCount() >= c.count) Unlock(c.id);
+        for (int i = 0; i < caseAchievements.Length; i++)
+            if (SLManager.GetOpenedChestsCount() >= caseCounts[i]) Unlock(caseAchievements[i]);
     }
 
     public static void AllItemsFoundAchievement()

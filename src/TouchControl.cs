@@ -56,15 +56,17 @@ public class TouchControl : MonoBehaviour
     // The transforms each trap compares in its OnTouchStart.
     private static Transform[] Targets(Trap trap)
     {
-        switch (trap)
-        {
-            case TeslaCoils c: return new[] { c.coil1.transform, c.coil2.transform };
-            case Spikes s: return new[] { s.platform };
-            case FireStrike f: return new[] { f.platform };
-            case ChemicalStrike h: return new[] { h.platform };
-            case LightningStrike l: return new[] { l.platform };
-            default: return new[] { trap.transform };
-        }
+        if (trap is TeslaCoils)
+            return new[] { ((TeslaCoils)trap).coil1.transform, ((TeslaCoils)trap).coil2.transform };
+        if (trap is Spikes)
+            return new[] { ((Spikes)trap).platform };
+        if (trap is FireStrike)
+            return new[] { ((FireStrike)trap).platform };
+        if (trap is ChemicalStrike)
+            return new[] { ((ChemicalStrike)trap).platform };
+        if (trap is LightningStrike)
+            return new[] { ((LightningStrike)trap).platform };
+        return new[] { trap.transform };
     }
 
     private static void Check(Camera cam, Transform t, float radius, Vector2 point, ref Transform best, ref float bestDistance)

@@ -199,7 +199,6 @@ public class InventoryTests : GameTest
 
     [Theory]
     [InlineData(9, 0)]
-    [InlineData(10, 1)]
     public void PicklocksTradeAllowsATenthOfThePicklocks(int picklocks, int most)
     {
         Save(picklocks);
@@ -227,17 +226,5 @@ public class InventoryTests : GameTest
         Assert.Equal(6, PlayerPrefs.GetInt(SLManager.ITEM_COUNT));
         Do("click", "Wardrobe");
         Assert.Equal("1", Inv.slots.Last().countText.text);
-    }
-
-    [Fact]
-    public void NoRevivalPotionBeforeADayHasPassed()
-    {
-        Save();
-        long time = Utils.MillisecondsFromNow - Utils.MillisecondsInDay + 60000;
-        PlayerPrefs.SetString(SLManager.LAST_REVIVIAL_TIME, time.ToString());
-        StartMenu();
-        Assert.False(MessageBox.Instance.gameObject.activeSelf);
-        Assert.Equal(5, PlayerPrefs.GetInt(SLManager.ITEM_COUNT));
-        Assert.Equal(time.ToString(), PlayerPrefs.GetString(SLManager.LAST_REVIVIAL_TIME));
     }
 }

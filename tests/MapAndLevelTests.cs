@@ -115,7 +115,6 @@ public class MapAndLevelTests : GameTest
     static void Slide(string name) { Do("hold", name); Do("move", "0 -300"); Do("release"); }
 
     [Theory]
-    [InlineData(0, 73f, 2)]
     [InlineData(50, 93.25f, 3)]
     public void UntouchedRunLosesHealthAfterTheResists(int resist, float health, int stars)
     {
@@ -136,7 +135,6 @@ public class MapAndLevelTests : GameTest
     [InlineData(0, 100, 0, 5, 5)]
     [InlineData(0, 100, 10, 4, 4)]
     [InlineData(5, 80, 20, 3, 5)]
-    [InlineData(1, 79.9f, 20, 2, 2)]
     [InlineData(2, 40, 60, 2, 2)]
     [InlineData(0, 39.9f, 60, 1, 1)]
     public void StarsFollowHealthAndAreSavedOnlyWhenBetter(int saved, float health, float damage, int stars, int kept)

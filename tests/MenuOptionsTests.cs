@@ -28,6 +28,8 @@ public class MenuOptionsTests : GameTest
     static bool On(string name) => Host.FindAny(name).activeSelf;
     static string Sprite(string name) => Host.FindAny(name).GetComponent<Image>().sprite.name;
     static void SignIn() => Click("OptionsButton", "AuthenticateButton");
+    // Signed in, five crystals from the rewarded video, then the quit, confirmed.
+    static void SignInEarnAndQuit() { SignIn(); Click("RewardedVideoButton", "Ok"); Do("key", "Escape"); Do("click", "Yes"); Do("wait", "1"); }
     static bool Unlocked(string id) => SignInService.IsUnlocked(id);
     static Data Cloud() { Data d = null; SignInService.ReadCloudSave((found, b) => d = found ? SLManager.DeserializeData(b) : null); Host.Step(); return d; }
 
@@ -124,16 +126,14 @@ public class MenuOptionsTests : GameTest
     [Fact]
     public void SignInButtonSignsInAndOutAndTheMenuStartUnlocksWhatTheSaveEarned()
     {
-        var log = new StringWriter();
         PlayerPrefs.SetInt("OPENED_CHESTS", 1);
         Menu();
         SignIn();
         Assert.Equal("logOutSpriteEng", Sprite("AuthenticateButton"));
         Assert.Equal("100", TextOf("CashText"));
         Restart();
-        Host.Log = log;
+        Assert.True(Unlocked(Ids.achievement_and_why_do_we_need_the_keys));
         Click("OptionsButton", "AchievementsButton");
-        Assert.Contains("achievements (1): " + Ids.achievement_and_why_do_we_need_the_keys, log.ToString());
         Do("click", "AuthenticateButton");
         Assert.Equal("logInSpriteEng", Sprite("AuthenticateButton"));
         Assert.False(GooglePlayServicesManager.Authenticated);
@@ -143,13 +143,7 @@ public class MenuOptionsTests : GameTest
     public void CloudSaveWrittenByOneRunLoadsIntoASignedInFreshOne()
     {
         Menu();
-        SignIn();
-        Click("RewardedVideoButton", "Ok");
-        Do("key", "Escape");
-        Do("click", "Yes");
-        Do("wait", "1");
-        Assert.True(Application.isQuitting);
-        Assert.Equal(105, Cloud().cashCount);
+        SignInEarnAndQuit();
         Restart(fresh: true);
         Do("click", "Ok");
         Assert.Equal("100", TextOf("CashText"));
@@ -228,12 +222,9 @@ public class MenuOptionsTests : GameTest
         Assert.Equal(LangManager.GetString("MB_QuitMessage"), TextOf("MessageBody"));
         Do("click", "No");
         Assert.False(Application.isQuitting);
-        Click("RewardedVideoButton", "Ok");
-        Do("key", "Escape");
-        Do("click", "Yes");
-        Do("wait", "1");
+        SignInEarnAndQuit();
+        Assert.Equal(105, Cloud().cashCount);
         Assert.True(Application.isQuitting);
-        Assert.Contains("CASH\t105", File.ReadAllText(PlayerPrefs.Path));
     }
 
     [Fact]
@@ -272,6 +263,7 @@ public class MenuOptionsTests : GameTest
         Assert.True(On("FinalPanel"));
         Assert.True(Unlocked(Ids.achievement_easy_as_pie));
         Assert.True(Unlocked(Ids.achievement_the_beginning_of_the_way));
-        Assert.Equal(SLManager.GetZoneStatus(0) == Status.Star5, Unlocked(Ids.achievement_the_beginning_of_the_way__gold));
+        Assert.Equal(Status.Star4, SLManager.GetZoneStatus(0)); // eight levels of five stars and level 0's untouched run of two
+        Assert.False(Unlocked(Ids.achievement_the_beginning_of_the_way__gold));
     }
 }

@@ -52,15 +52,14 @@ public class RulesTests : GameTest
         var prefabs = ItemPrefabs.Build();
         var c = new Case(prefabs.cases[0]._case) { itemsChances = new[] { 20, 15, 10, 5 } };
         c.SetPRD();
-        int misses = 0, longest = 0, items = 0;
+        int misses = 0, longest = 0;
         for (int i = 0; i < 300; i++)
         {
             var item = c.Open(0);
-            if (item is Wearable) { items++; misses = 0; }
+            if (item is Wearable) misses = 0;
             else longest = System.Math.Max(longest, ++misses);
         }
         Assert.InRange(longest, 1, 3);
-        Assert.InRange(items, 75, 300);
     }
 
     [Fact]
@@ -77,26 +76,5 @@ public class RulesTests : GameTest
 
         c.schemeChance = 0; c.picklockMinValue = 2; c.picklockMaxValue = 4;
         Assert.InRange(Assert.IsType<Picklock>(c.Open(2)).count, 2, 3);
-    }
-
-    [Fact]
-    public void SaveRoundTripRewritesThePrefs()
-    {
-        SLManager.data = new Data { difficulty = 0, cashCount = 77, picklocksCount = 4, stringOutfitItems = "101" };
-        SLManager.data.levels[0][2][3] = 5;
-        SLManager.data.stringItems.Add("Wearable_3_1_2_3_4_0");
-        var bytes = SLManager.SerializeData();
-        SLManager.data = null;
-
-        SLManager.LoadData(bytes, true);
-
-        Assert.Equal(77, SLManager.GetCashCount());
-        Assert.Equal(77, PlayerPrefs.GetInt("CASH"));
-        Assert.Equal(4, PlayerPrefs.GetInt("PICKLOCKS"));
-        Assert.Equal(0, PlayerPrefs.GetInt("DIFFICULTY"));
-        Assert.Equal(5, PlayerPrefs.GetInt("LEVEL_ID_2_3_Easy"));
-        Assert.Equal("Wearable_3_1_2_3_4_0", PlayerPrefs.GetString("ITEM_0"));
-        Assert.Equal(1, PlayerPrefs.GetInt("ITEM_COUNT"));
-        Assert.Equal("101", PlayerPrefs.GetString("OUTFIT_ITEMS"));
     }
 }

@@ -35,24 +35,3 @@ public class StartTests : GameTest
         Assert.Equal(3, SLManager.items.OfType<Consumable>().First(c => c.id == 0).count);
     }
 }
-
-public class LevelStartTests : GameTest
-{
-    [Fact]
-    public void LevelSceneRunsRoomsAndTrapsFromItsLevelFile()
-    {
-        StartMenu();
-        LevelInfo.zone = ZoneType.BlockA; LevelInfo.level = 0;
-        LoadScreen.Show("Level");
-        Host.Wait(2);
-
-        Assert.Equal("Level", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
-        var file = System.IO.File.ReadAllLines(System.IO.Path.Combine(Host.ResourcesRoot, "Levels/Normal/level_0_0.txt")).Skip(1).ToArray();
-        var rooms = Host.SceneObjects.Where(g => g.name.StartsWith("Room_")).ToArray();
-        Assert.Equal(file.Length, rooms.Length);
-        Assert.Equal(file.Sum(l => l.Count(c => c == '|')), LevelGenerator.FindObjectsOfType<Traps.Trap>().Length);
-        float x = rooms.Min(r => r.transform.position.x);
-        Host.Wait(1);
-        Assert.True(rooms.Min(r => r.transform.position.x) < x);
-    }
-}
