@@ -10,8 +10,6 @@ namespace UnityEngine
     public class Debug
     {
         public static void Log(object message) => Host.Log.WriteLine(message?.ToString() ?? "Null");
-        public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
-        public static void LogWarning(object message) => Console.Error.WriteLine("Warning: " + message);
         public static void LogError(object message) => Console.Error.WriteLine("Error: " + message);
         public static void LogException(Exception e) => Console.Error.WriteLine("Exception: " + e);
     }
@@ -71,20 +69,16 @@ namespace UnityEngine
         public static void DeleteKey(string key) { if (D.Remove(key)) dirty = true; }
         public static void DeleteAll() { D.Clear(); dirty = true; }
         public static int GetInt(string key, int defaultValue = 0) => D.TryGetValue(key, out var v) && v is int i ? i : defaultValue;
-        public static float GetFloat(string key, float defaultValue = 0) => D.TryGetValue(key, out var v) && v is float f ? f : defaultValue;
         public static string GetString(string key, string defaultValue = "") => D.TryGetValue(key, out var v) && v is string s ? s : defaultValue;
         public static void SetInt(string key, int value) { D[key] = value; dirty = true; }
-        public static void SetFloat(string key, float value) { D[key] = value; dirty = true; }
         public static void SetString(string key, string value) { D[key] = value ?? ""; dirty = true; }
     }
 
     public class TextAsset : Object
     {
         readonly string content;
-        public TextAsset() : this("") { }
         public TextAsset(string text) { content = text ?? ""; }
         public string text => content;
-        public byte[] bytes => Encoding.UTF8.GetBytes(content);
         public override string ToString() => content;
     }
 
@@ -98,7 +92,6 @@ namespace UnityEngine
             if (!File.Exists(file)) return null;
             return new TextAsset(File.ReadAllText(file)) { name = System.IO.Path.GetFileName(path) };
         }
-        public static T Load<T>(string path) where T : Object => Load(path) as T;
         public static T[] LoadAll<T>(string path) where T : Object
         {
             string key = typeof(T).Name + "|" + path;
@@ -145,7 +138,7 @@ namespace UnityEngine
     }
     public class BoxCollider : Collider { }
 
-    public enum RigidbodyConstraints { None = 0, FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8, FreezePosition = 14, FreezeRotationX = 16, FreezeRotationY = 32, FreezeRotationZ = 64, FreezeRotation = 112, FreezeAll = 126 }
+    public enum RigidbodyConstraints { None = 0, FreezeAll = 126 }
 
     // keeps its state; the stand-in runs no dynamics
     public class Rigidbody : Component
@@ -155,10 +148,8 @@ namespace UnityEngine
         public float drag { get; set; }
         public float angularDrag { get; set; } = 0.05f;
         public float mass { get; set; } = 1;
-        public bool useGravity { get; set; } = true;
         public bool isKinematic { get; set; }
         public RigidbodyConstraints constraints { get; set; }
-        public void AddForce(Vector3 force) => AddForce(force.x, force.y, force.z);
         public void AddForce(float x, float y, float z)
         {
             if (constraints == RigidbodyConstraints.FreezeAll || isKinematic) return;
@@ -192,21 +183,12 @@ namespace UnityEngine
             var c = transform.position;
             return new Vector3((p.x - c.x) * PixelsPerUnit + Screen.width / 2f, (p.y - c.y) * PixelsPerUnit + Screen.height / 2f, p.z - c.z);
         }
-        public Vector3 ScreenToWorldPoint(Vector3 s)
-        {
-            var c = transform.position;
-            return new Vector3((s.x - Screen.width / 2f) / PixelsPerUnit + c.x, (s.y - Screen.height / 2f) / PixelsPerUnit + c.y, s.z + c.z);
-        }
     }
 
     // ---- animation ----
     public struct AnimatorStateInfo
     {
         public int fullPathHash { get; internal set; }
-        public int shortNameHash { get; internal set; }
-        public float normalizedTime { get; internal set; }
-        public float length { get; internal set; }
-        public bool IsName(string name) => Animator.StringToHash(name) == fullPathHash || Animator.StringToHash(name) == shortNameHash;
     }
 
     public class ScriptableObject : Object
@@ -249,8 +231,7 @@ namespace UnityEngine
         }
 
         public void Play(string stateName) => Play(StringToHash(stateName));
-        public void Play(string stateName, int layer) => Play(StringToHash(stateName));
-        public void Play(int stateNameHash, int layer = -1)
+        public void Play(int stateNameHash)
         {
             var s = states.Find(x => x.hash == stateNameHash || StringToHash(ShortName(x.name)) == stateNameHash);
             current = s ?? new State { name = "", hash = stateNameHash, length = float.PositiveInfinity, behaviours = new StateMachineBehaviour[0] };
@@ -261,10 +242,7 @@ namespace UnityEngine
         static string ShortName(string n) { int i = n.LastIndexOf('.'); return i < 0 ? n : n.Substring(i + 1); }
         AnimatorStateInfo Info() => current == null ? default : new AnimatorStateInfo
         {
-            fullPathHash = current.hash,
-            shortNameHash = StringToHash(ShortName(current.name)),
-            length = current.length,
-            normalizedTime = current.length > 0 && !float.IsInfinity(current.length) ? stateTime / current.length : 0
+            fullPathHash = current.hash
         };
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => Info();
 
@@ -282,19 +260,9 @@ namespace UnityEngine
         T Get<T>(int id) => parameters.TryGetValue(id, out var v) && v is T t ? t : default;
         public void SetBool(string name, bool value) => parameters[StringToHash(name)] = value;
         public void SetBool(int id, bool value) => parameters[id] = value;
-        public bool GetBool(string name) => Get<bool>(StringToHash(name));
-        public bool GetBool(int id) => Get<bool>(id);
         public void SetInteger(string name, int value) => parameters[StringToHash(name)] = value;
-        public void SetInteger(int id, int value) => parameters[id] = value;
-        public int GetInteger(string name) => Get<int>(StringToHash(name));
-        public int GetInteger(int id) => Get<int>(id);
         public void SetFloat(string name, float value) => parameters[StringToHash(name)] = value;
-        public void SetFloat(int id, float value) => parameters[id] = value;
         public float GetFloat(string name) => Get<float>(StringToHash(name));
-        public float GetFloat(int id) => Get<float>(id);
-        public void SetTrigger(string name) => parameters[StringToHash(name)] = true;
-        public void SetTrigger(int id) => parameters[id] = true;
-        public void ResetTrigger(string name) => parameters[StringToHash(name)] = false;
     }
 
     // ---- audio ----
@@ -307,43 +275,27 @@ namespace UnityEngine
     {
         public AudioClip clip { get; set; }
         public float volume { get; set; } = 1;
-        public float pitch { get; set; } = 1;
         public bool mute { get; set; }
         public bool loop { get; set; }
-        public bool playOnAwake { get; set; }
-        public Audio.AudioMixerGroup outputAudioMixerGroup { get; set; }
         bool playing;
         double startTime;
-        internal AudioClip lastOneShot;
         public bool isPlaying => playing && clip != null && go.activeInHierarchy && (loop || Host.time - startTime < clip.length);
         public void Play() { playing = true; startTime = Host.time; }
-        public void Stop() => playing = false;
-        public void Pause() => playing = false;
         public void PlayOneShot(AudioClip clip) => PlayOneShot(clip, 1);
-        public void PlayOneShot(AudioClip clip, float volumeScale) => lastOneShot = clip;
+        public void PlayOneShot(AudioClip clip, float volumeScale) { }
     }
 
     // ---- particles ----
     public sealed class ParticleSystem : Component
     {
-        bool playing, paused;
         internal int emitted;
-        public bool isPlaying => playing && !paused;
-        public bool isPaused => paused;
-        public bool isStopped => !playing;
         public bool enableEmission { get; set; } = true;
         public float emissionRate { get; set; } = 10;
         public Color startColor { get; set; } = new Color(1, 1, 1, 1);
-        public float startLifetime { get; set; } = 5;
-        public int particleCount => emitted;
         public EmissionModule emission => new EmissionModule(this);
-        public void Play() { playing = true; paused = false; }
-        public void Play(bool withChildren) => Play();
-        public void Stop() { playing = false; paused = false; }
-        public void Stop(bool withChildren) => Stop();
-        public void Pause() => paused = true;
-        public void Clear() => emitted = 0;
-        public void Emit(int count) => emitted += count;
+        public void Play() { }
+        public void Stop() { }
+        public void Pause() { }
         public void Emit(EmitParams emitParams, int count) => emitted += count;
 
         public struct EmissionModule
@@ -355,8 +307,6 @@ namespace UnityEngine
         public struct EmitParams
         {
             public float startLifetime { get; set; }
-            public Vector3 position { get; set; }
-            public Color startColor { get; set; }
         }
     }
 
@@ -365,13 +315,10 @@ namespace UnityEngine
     {
         public bool enabled { get; set; } = true;
         public Material sharedMaterial { get; set; }
-        public Material material { get => sharedMaterial; set => sharedMaterial = value; }
-        public int sortingOrder { get; set; }
     }
     public sealed class SpriteRenderer : Renderer
     {
         public Color color { get; set; } = new Color(1, 1, 1, 1);
-        public Sprite sprite { get; set; }
     }
     public class SkinnedMeshRenderer : Renderer
     {
@@ -380,22 +327,14 @@ namespace UnityEngine
     public sealed class LineRenderer : Renderer { }
     public sealed class Light : Behaviour
     {
-        public Color color { get; set; } = new Color(1, 1, 1, 1);
-        public float intensity { get; set; } = 1;
-        public float range { get; set; } = 10;
     }
     public sealed class Material : Object
     {
-        public Color color { get; set; } = new Color(1, 1, 1, 1);
-        public Material() { }
-        public Material(Material source) { name = source.name; color = source.color; }
     }
     public sealed class Mesh : Object { }
     public sealed class Sprite : Object { }
     public class Texture : Object
     {
-        public int width { get; set; }
-        public int height { get; set; }
     }
     public sealed class RenderSettings : Object
     {
@@ -407,8 +346,6 @@ namespace UnityEngine
     // ---- fonts and text measuring ----
     public struct CharacterInfo
     {
-        public int index;
-        public int size;
         public int advance { get; set; }
     }
     public sealed class Font : Object
@@ -416,10 +353,9 @@ namespace UnityEngine
         // every glyph advances half the font size
         public bool GetCharacterInfo(char ch, out CharacterInfo info, int size)
         {
-            info = new CharacterInfo { index = ch, size = size, advance = Math.Max(1, size / 2) };
+            info = new CharacterInfo { advance = Math.Max(1, size / 2) };
             return true;
         }
-        public void RequestCharactersInTexture(string characters, int size) { }
     }
     public sealed class TextGenerator
     {
@@ -427,10 +363,9 @@ namespace UnityEngine
     }
 
     // ---- IMGUI (nothing is drawn) ----
-    public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+    public enum TextAnchor { UpperLeft }
     public class GUI
     {
-        public static Color color { get; set; } = new Color(1, 1, 1, 1);
         public static void DrawTexture(Rect position, Texture image) { }
         public static void Label(Rect position, string text, GUIStyle style) { }
     }
@@ -458,11 +393,6 @@ namespace UnityEngine
             float x0 = Math.Min(c[0].x, c[2].x), x1 = Math.Max(c[0].x, c[2].x), y0 = Math.Min(c[0].y, c[2].y), y1 = Math.Max(c[0].y, c[2].y);
             return screenPoint.x >= x0 && screenPoint.x <= x1 && screenPoint.y >= y0 && screenPoint.y <= y1;
         }
-        public static bool ScreenPointToLocalPointInRectangle(RectTransform rect, Vector2 screenPoint, Camera cam, out Vector2 localPoint)
-        {
-            localPoint = rect.InverseTransformPoint(screenPoint);
-            return true;
-        }
     }
 
     // ---- attributes ----
@@ -482,9 +412,8 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed class RequireComponent : Attribute
     {
-        public Type m_Type0, m_Type1, m_Type2;
+        public Type m_Type0;
         public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
-        public RequireComponent(Type requiredComponent, Type requiredComponent2) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; }
     }
 }
 
@@ -495,9 +424,5 @@ namespace UnityEngine.Audio
         readonly Dictionary<string, float> values = new Dictionary<string, float>();
         public bool SetFloat(string name, float value) { values[name] = value; return true; }
         public bool GetFloat(string name, out float value) => values.TryGetValue(name, out value);
-    }
-    public class AudioMixerGroup : Object
-    {
-        public AudioMixer audioMixer { get; set; }
     }
 }

@@ -14,7 +14,6 @@ namespace UnityEngine.EventSystems
 
     public class PointerEventData : BaseEventData
     {
-        public PointerEventData() { }
         public PointerEventData(Vector2 position) { this.position = position; }
         public Vector2 position { get; set; }
         public override string ToString() => "PointerEventData position " + position;

@@ -20,7 +20,6 @@ namespace UnityEngine
         internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
         internal static readonly List<Invocation> invokes = new List<Invocation>();
         static readonly List<Object> pendingDestroy = new List<Object>();
-        static readonly List<(Object obj, double at)> timedDestroy = new List<(Object, double)>();
         static readonly List<Action> nextFrame = new List<Action>();
         static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
         internal static readonly List<string> sceneOrder = new List<string>();
@@ -32,7 +31,7 @@ namespace UnityEngine
         internal static bool loading;
         static HashSet<(Collider, Collider)> contacts = new HashSet<(Collider, Collider)>();
 
-        internal class Invocation { public MonoBehaviour owner; public string method; public double at; public float rate; }
+        internal class Invocation { public MonoBehaviour owner; public string method; public double at; }
 
         // ---- host entry points ----
         public static void Reset()
@@ -42,7 +41,7 @@ namespace UnityEngine
             foreach (var a in assets) MarkDestroyed(a);
             assets.Clear();
             behaviours.RemoveAll(b => b.destroyed);
-            coroutines.Clear(); invokes.Clear(); nextFrame.Clear(); timedDestroy.Clear(); pendingDestroy.Clear();
+            coroutines.Clear(); invokes.Clear(); nextFrame.Clear(); pendingDestroy.Clear();
             activeScene = ""; pendingScene = null; pendingOp = null;
             time = 0; frame = 0;
             Input.Clear();
@@ -134,7 +133,7 @@ namespace UnityEngine
                 if (!b.started && b.onEnabled && !b.destroyed && b.go.activeInHierarchy)
                 {
                     b.started = true;
-                    if (Call(b, "Start") is IEnumerator e) StartCoroutine(b, e, "Start");
+                    if (Call(b, "Start") is IEnumerator e) StartCoroutine(b, e);
                 }
             }
             var bs = behaviours.ToArray();
@@ -152,8 +151,6 @@ namespace UnityEngine
             Triggers();
             RunCoroutines(true);
 
-            for (int i = timedDestroy.Count - 1; i >= 0; i--)
-                if (timedDestroy[i].at <= time + 1e-6) { QueueDestroy(timedDestroy[i].obj); timedDestroy.RemoveAt(i); }
             FlushDestroys();
             Compact();
 
@@ -248,7 +245,6 @@ namespace UnityEngine
             o.destroyQueued = true;
             pendingDestroy.Add(o);
         }
-        internal static void DestroyLater(Object o, float t) => timedDestroy.Add((o, time + t));
 
         static void FlushDestroys()
         {
@@ -372,7 +368,7 @@ namespace UnityEngine
         }
 
         // ---- coroutines and invokes ----
-        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string method)
+        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
             if (routine == null) return null;
             if (!owner.go.activeInHierarchy)
@@ -380,7 +376,7 @@ namespace UnityEngine
                 Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
                 return null;
             }
-            var c = new Coroutine { owner = owner, root = routine, method = method };
+            var c = new Coroutine { owner = owner };
             c.stack.Push(routine);
             coroutines.Add(c);
             Advance(c);
@@ -448,7 +444,7 @@ namespace UnityEngine
                 if (inv.owner.destroyed) { inv.owner = null; continue; }
                 if (time + 1e-6 < inv.at) continue;
                 var owner = inv.owner;
-                if (inv.rate > 0) inv.at += inv.rate; else inv.owner = null;
+                inv.owner = null;
                 var m = FindMethod(owner.GetType(), inv.method, null);
                 if (m == null) Debug.LogError("Trying to Invoke method: " + owner.GetType().Name + "." + inv.method + " couldn't be called.");
                 else Invoke(m, owner, m.GetParameters().Length == 1 ? new object[] { null } : null);
@@ -531,8 +527,6 @@ namespace UnityEngine
     public sealed class Coroutine : YieldInstruction
     {
         internal MonoBehaviour owner;
-        internal IEnumerator root;
-        internal string method;
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal object wait;
         internal int frame;
@@ -542,22 +536,16 @@ namespace UnityEngine
     public class AsyncOperation : YieldInstruction
     {
         internal bool done;
-        public bool isDone => done;
-        public float progress => done ? 1 : 0.9f;
-        public bool allowSceneActivation { get; set; } = true;
     }
 
     public static class Time
     {
         public static float time => (float)Host.time;
         public static float deltaTime => Host.FrameTime;
-        public static float unscaledDeltaTime => Host.FrameTime;
-        public static float realtimeSinceStartup => (float)Host.time;
-        public static int frameCount => Host.frame;
     }
 
     public enum KeyCode { None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32 }
-    public enum TouchPhase { Began = 0, Moved = 1, Stationary = 2, Ended = 3, Canceled = 4 }
+    public enum TouchPhase { Began = 0, Moved = 1, Stationary = 2, Ended = 3 }
 
     public struct Touch
     {
@@ -565,7 +553,6 @@ namespace UnityEngine
         public Vector2 position { get; set; }
         public Vector2 deltaPosition { get; set; }
         public float deltaTime { get; set; }
-        public int tapCount { get; set; }
         public TouchPhase phase { get; set; }
     }
 
@@ -577,7 +564,6 @@ namespace UnityEngine
         internal static Vector3 mouse;
 
         public static bool GetKeyDown(KeyCode key) => keys.Contains(key);
-        public static bool GetKey(KeyCode key) => keys.Contains(key);
         public static int touchCount => touches.Count;
         public static Touch GetTouch(int index)
         {
@@ -585,9 +571,6 @@ namespace UnityEngine
             return touches[index];
         }
         public static Vector3 mousePosition => mouse;
-        public static bool GetMouseButtonDown(int button) => button == 0 && touches.Count > 0 && touches[0].phase == TouchPhase.Began;
-        public static bool GetMouseButton(int button) => button == 0 && touches.Count > 0;
-        public static bool GetMouseButtonUp(int button) => button == 0 && touches.Count > 0 && touches[0].phase == TouchPhase.Ended;
 
         internal static void Clear() { pendingKeys.Clear(); keys.Clear(); events.Clear(); touches.Clear(); mouse = Vector3.zero; }
 
@@ -597,7 +580,7 @@ namespace UnityEngine
             keys = pendingKeys; pendingKeys = new HashSet<KeyCode>();
             touches.RemoveAll(t => t.phase == TouchPhase.Ended);
             for (int i = 0; i < touches.Count; i++)
-                touches[i] = new Touch { fingerId = touches[i].fingerId, position = touches[i].position, deltaTime = Host.FrameTime, tapCount = 1, phase = TouchPhase.Stationary };
+                touches[i] = new Touch { fingerId = touches[i].fingerId, position = touches[i].position, deltaTime = Host.FrameTime, phase = TouchPhase.Stationary };
             var done = new HashSet<int>();
             while (events.Count > 0 && done.Add(events.Peek().finger))
             {
@@ -606,7 +589,7 @@ namespace UnityEngine
                 var touch = i >= 0 ? touches[i] : default;
                 if (phase == TouchPhase.Began)
                 {
-                    touch = new Touch { fingerId = finger, position = pos, deltaTime = Host.FrameTime, tapCount = 1, phase = TouchPhase.Began };
+                    touch = new Touch { fingerId = finger, position = pos, deltaTime = Host.FrameTime, phase = TouchPhase.Began };
                     if (i < 0) touches.Add(touch); else touches[i] = touch;
                 }
                 else if (i >= 0 && phase == TouchPhase.Moved) { touch.deltaPosition = pos - touch.position; touch.position = pos; touch.phase = TouchPhase.Moved; touches[i] = touch; }
@@ -629,19 +612,15 @@ namespace UnityEngine
         public const int SystemSetting = -2;
     }
 
-    public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
-    public enum SystemLanguage { English = 10, Russian = 30, Unknown = 42 }
+    public enum RuntimePlatform { OSXPlayer = 1, IPhonePlayer = 8, Android = 11 }
+    public enum SystemLanguage { English = 10, Russian = 30 }
 
     public sealed class Application
     {
         public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
         public static RuntimePlatform platform { get; set; } = RuntimePlatform.Android;
         public static int loadedLevel => Host.sceneOrder.IndexOf(Host.activeScene);
-        public static string loadedLevelName => Host.activeScene;
-        public static bool isMobilePlatform => true;
-        public static bool isEditor => false;
         public static bool isQuitting;
-        public static bool quitRequested => isQuitting;
         public static void Quit()
         {
             isQuitting = true;
@@ -656,14 +635,11 @@ namespace UnityEngine.SceneManagement
     public struct Scene
     {
         public string name { get; internal set; }
-        public int buildIndex { get; internal set; }
-        public bool IsValid() => !string.IsNullOrEmpty(name);
     }
 
     public class SceneManager
     {
-        public static Scene GetActiveScene() => new Scene { name = Host.activeScene, buildIndex = Host.sceneOrder.IndexOf(Host.activeScene) };
+        public static Scene GetActiveScene() => new Scene { name = Host.activeScene };
         public static AsyncOperation LoadSceneAsync(string sceneName) => Host.LoadSceneAsync(sceneName);
-        public static void LoadScene(string sceneName) => Host.LoadSceneAsync(sceneName);
     }
 }

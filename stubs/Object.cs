@@ -14,7 +14,6 @@ namespace UnityEngine
         public string name { get => GetName(); set => SetName(value); }
         internal virtual string GetName() => objName;
         internal virtual void SetName(string value) => objName = value ?? "";
-        public int GetInstanceID() => RuntimeHelpers.GetHashCode(this);
         internal static bool IsNull(Object o) => o is null || o.destroyed;
         public static bool operator ==(Object a, Object b) { bool an = IsNull(a), bn = IsNull(b); return an || bn ? an && bn : ReferenceEquals(a, b); }
         public static bool operator !=(Object a, Object b) => !(a == b);
@@ -24,13 +23,8 @@ namespace UnityEngine
         public override string ToString() => name + " (" + GetType().FullName + ")";
 
         public static void Destroy(Object obj) { if (!IsNull(obj)) Host.QueueDestroy(obj); }
-        public static void Destroy(Object obj, float t) { if (t <= 0) Destroy(obj); else Host.DestroyLater(obj, t); }
-        public static void DestroyImmediate(Object obj) => Host.DestroyNow(obj);
         public static T Instantiate<T>(T original) where T : Object => Cloner.Instantiate(original, null, false, null, null);
         public static T Instantiate<T>(T original, Transform parent) where T : Object => Cloner.Instantiate(original, parent, false, null, null);
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object => Cloner.Instantiate(original, parent, worldPositionStays, null, null);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => Cloner.Instantiate(original, null, false, position, rotation);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => Cloner.Instantiate(original, parent, false, position, rotation);
         public static T[] FindObjectsOfType<T>() where T : Object => Host.FindAll<T>().ToArray();
         public static T FindObjectOfType<T>() where T : Object { var l = Host.FindAll<T>(); return l.Count > 0 ? l[0] : null; }
         internal Object ShallowCopy() => (Object)MemberwiseClone();
@@ -44,7 +38,6 @@ namespace UnityEngine
         public string tag { get; set; } = "Untagged";
         public int layer;
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, new Type[0]) { }
         public GameObject(string name, params Type[] components) : this(name, false, components) { }
         internal GameObject(string name, bool asset, Type[] components)
@@ -59,12 +52,10 @@ namespace UnityEngine
         }
 
         public Transform transform => tr;
-        public GameObject gameObject => this;
         public bool activeSelf => active;
         public bool activeInHierarchy => !destroyed && active && !isAsset && (tr.parent == null || tr.parent.go.activeInHierarchy);
         internal bool ActiveChain => active && (tr.parent == null || tr.parent.go.ActiveChain);
         internal bool Live => !destroyed && !isAsset;
-        public bool CompareTag(string t) => tag == t;
 
         public void SetActive(bool value)
         {
@@ -82,8 +73,7 @@ namespace UnityEngine
             if (type == typeof(Transform)) return tr;
             if (type == typeof(RectTransform)) { if (!(tr is RectTransform)) tr.ReplaceWith(new RectTransform()); return tr; }
             foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (var rt in new[] { r.m_Type0, r.m_Type1, r.m_Type2 })
-                    if (rt != null && GetComponent(rt) == null) AddComponent(rt);
+                if (r.m_Type0 != null && GetComponent(r.m_Type0) == null) AddComponent(r.m_Type0);
             var c = (Component)Activator.CreateInstance(type, true);
             c.go = this;
             comps.Add(c);
@@ -94,7 +84,6 @@ namespace UnityEngine
         public T GetComponent<T>() { foreach (var c in comps) if (c is T t && !c.destroyed) return t; return default; }
         public Component GetComponent(Type type) { foreach (var c in comps) if (type.IsInstanceOfType(c) && !c.destroyed) return c; return null; }
         public T[] GetComponents<T>() { var l = new List<T>(); foreach (var c in comps) if (c is T t && !c.destroyed) l.Add(t); return l.ToArray(); }
-        public T GetComponentInChildren<T>(bool includeInactive = false) { var a = GetComponentsInChildren<T>(includeInactive); return a.Length > 0 ? a[0] : default; }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)
         {
             var l = new List<T>();
@@ -106,14 +95,8 @@ namespace UnityEngine
             foreach (var c in g.comps) if (c is T t && !c.destroyed) l.Add(t);
             foreach (var ch in g.tr.children) if (inactive || ch.go.active) Collect(ch.go, l, inactive);
         }
-        public T GetComponentInParent<T>()
-        {
-            for (var t = tr; t != null; t = t.parent) { var c = t.go.GetComponent<T>(); if (c != null) return c; }
-            return default;
-        }
 
-        public void SendMessage(string methodName, object value = null) => Host.Send(this, methodName, value, true);
-        public void SendMessage(string methodName, object value, bool requireReceiver) => Host.Send(this, methodName, value, requireReceiver);
+        public void SendMessage(string methodName) => Host.Send(this, methodName, null, true);
 
         public static GameObject Find(string name)
         {
@@ -128,7 +111,6 @@ namespace UnityEngine
             foreach (var g in Host.objects) if (g.name == name && g.activeInHierarchy) return g;
             return null;
         }
-        public static GameObject FindWithTag(string tag) { var a = FindGameObjectsWithTag(tag); return a.Length > 0 ? a[0] : null; }
         public static GameObject[] FindGameObjectsWithTag(string tag)
         {
             var l = new List<GameObject>();
@@ -145,14 +127,10 @@ namespace UnityEngine
         public string tag { get => go.tag; set => go.tag = value; }
         internal override string GetName() => go != null ? go.name : base.GetName();
         internal override void SetName(string value) { if (go != null) go.name = value; else base.SetName(value); }
-        public bool CompareTag(string t) => go.tag == t;
         public T GetComponent<T>() => go.GetComponent<T>();
-        public Component GetComponent(Type type) => go.GetComponent(type);
         public T[] GetComponents<T>() => go.GetComponents<T>();
-        public T GetComponentInChildren<T>(bool includeInactive = false) => go.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => go.GetComponentsInChildren<T>(includeInactive);
-        public T GetComponentInParent<T>() => go.GetComponentInParent<T>();
-        public void SendMessage(string methodName, object value = null) => go.SendMessage(methodName, value);
+        public void SendMessage(string methodName) => go.SendMessage(methodName);
     }
 
     public class Behaviour : Component
@@ -176,25 +154,18 @@ namespace UnityEngine
     {
         [NonSerialized] internal bool awoken, started, onEnabled;
 
-        public Coroutine StartCoroutine(IEnumerator routine) => Host.StartCoroutine(this, routine, null);
-        public Coroutine StartCoroutine(string methodName, object value = null)
+        public Coroutine StartCoroutine(IEnumerator routine) => Host.StartCoroutine(this, routine);
+        public Coroutine StartCoroutine(string methodName)
         {
-            var m = Host.FindMethod(GetType(), methodName, value);
+            var m = Host.FindMethod(GetType(), methodName, null);
             if (m == null) { Debug.LogError("Coroutine '" + methodName + "' couldn't be started!"); return null; }
-            var e = (IEnumerator)m.Invoke(this, m.GetParameters().Length == 1 ? new[] { value } : null);
-            return Host.StartCoroutine(this, e, methodName);
+            var e = (IEnumerator)m.Invoke(this, m.GetParameters().Length == 1 ? new object[] { null } : null);
+            return Host.StartCoroutine(this, e);
         }
         public void StopCoroutine(Coroutine routine) { if (routine != null && ReferenceEquals(routine.owner, this)) routine.done = true; }
-        public void StopCoroutine(IEnumerator routine) { foreach (var c in Host.coroutines) if (ReferenceEquals(c.owner, this) && c.root == routine) c.done = true; }
-        public void StopCoroutine(string methodName) { foreach (var c in Host.coroutines) if (ReferenceEquals(c.owner, this) && c.method == methodName) c.done = true; }
         public void StopAllCoroutines() { foreach (var c in Host.coroutines) if (ReferenceEquals(c.owner, this)) c.done = true; }
 
-        public void Invoke(string methodName, float time) => Host.invokes.Add(new Host.Invocation { owner = this, method = methodName, at = Host.time + time, rate = -1 });
-        public void InvokeRepeating(string methodName, float time, float repeatRate) => Host.invokes.Add(new Host.Invocation { owner = this, method = methodName, at = Host.time + time, rate = repeatRate });
-        public void CancelInvoke() { foreach (var i in Host.invokes) if (ReferenceEquals(i.owner, this)) i.owner = null; }
-        public void CancelInvoke(string methodName) { foreach (var i in Host.invokes) if (ReferenceEquals(i.owner, this) && i.method == methodName) i.owner = null; }
-        public bool IsInvoking(string methodName) => Host.invokes.Exists(i => ReferenceEquals(i.owner, this) && i.method == methodName);
-        public static void print(object message) => Debug.Log(message);
+        public void Invoke(string methodName, float time) => Host.invokes.Add(new Host.Invocation { owner = this, method = methodName, at = Host.time + time });
     }
 
     // Object.Instantiate: copies a hierarchy with its components and their serialized fields, remapping inner references

@@ -37,7 +37,7 @@ namespace Services
             IsSignedIn = false;
         }
 
-        public static void UnlockAchievement(string id, Action<bool> done = null)
+        public static void UnlockAchievement(string id)
         {
             bool ok = IsSignedIn;
             if (!ok) Print("achievement " + id + " not unlocked: not signed in");
@@ -49,7 +49,6 @@ namespace Services
                 WriteLines(lines);
                 Print("achievement unlocked: " + id);
             }
-            Host.NextFrame(() => done?.Invoke(ok));
         }
 
         public static bool IsUnlocked(string id) => ReadLines().Contains("achievement " + id);
@@ -70,7 +69,7 @@ namespace Services
             Host.NextFrame(() => done?.Invoke(data != null, data));
         }
 
-        public static void WriteCloudSave(byte[] data, Action<bool> done = null)
+        public static void WriteCloudSave(byte[] data)
         {
             bool ok = IsSignedIn && data != null;
             if (ok)
@@ -81,7 +80,6 @@ namespace Services
                 WriteLines(lines);
             }
             Print(ok ? "cloud save written: " + data.Length + " bytes" : "cloud save not written" + (IsSignedIn ? "" : ": not signed in"));
-            Host.NextFrame(() => done?.Invoke(ok));
         }
     }
 

@@ -17,7 +17,6 @@ namespace UnityEngine
 
         internal virtual Vector3 LocalPos { get => lpos; set => lpos = value; }
         public Transform parent { get => parentT; set => SetParent(value, true); }
-        public Transform root { get { var t = this; while (t.parentT != null) t = t.parentT; return t; } }
         public int childCount => children.Count;
         public Transform GetChild(int index) => children[index];
         public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
@@ -25,7 +24,6 @@ namespace UnityEngine
         public Vector3 localPosition { get => LocalPos; set => LocalPos = value; }
         public Quaternion localRotation { get => lrot; set => lrot = value; }
         public Vector3 localScale { get => lscale; set => lscale = value; }
-        public Vector3 localEulerAngles { get => lrot.eulerAngles; set => lrot = Quaternion.Euler(value.x, value.y, value.z); }
         public Vector3 lossyScale => parentT == null ? lscale : Vector3.Scale(parentT.lossyScale, lscale);
         public Vector3 position
         {
@@ -38,14 +36,9 @@ namespace UnityEngine
             set => lrot = parentT == null ? value : Quaternion.Inverse(parentT.rotation) * value;
         }
         public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value.x, value.y, value.z); }
-        public Vector3 right => rotation * Vector3.right;
-        public Vector3 up => rotation * Vector3.up;
-        public Vector3 forward => rotation * Vector3.forward;
 
         public Vector3 TransformPoint(Vector3 p) => position + rotation * Vector3.Scale(lossyScale, p);
         public Vector3 InverseTransformPoint(Vector3 p) => Div(Quaternion.Inverse(rotation) * (p - position), lossyScale);
-        public Vector3 TransformDirection(Vector3 d) => rotation * d;
-        public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
 
         public void SetParent(Transform p) => SetParent(p, true);
         public void SetParent(Transform p, bool worldPositionStays)
@@ -60,7 +53,6 @@ namespace UnityEngine
             if (worldPositionStays) { position = wp; rotation = wr; lscale = p == null ? ws : Div(ws, p.lossyScale); }
             Host.Reparented(go, was);
         }
-        public void DetachChildren() { foreach (var c in children.ToArray()) c.SetParent(null); }
         public bool IsChildOf(Transform p) { for (var t = this; t != null; t = t.parentT) if (t == p) return true; return false; }
         public int GetSiblingIndex() => parentT == null ? Host.RootIndex(this) : parentT.children.IndexOf(this);
         public void SetSiblingIndex(int index)
@@ -69,8 +61,6 @@ namespace UnityEngine
             var l = parentT.children; l.Remove(this);
             l.Insert(Math.Max(0, Math.Min(index, l.Count)), this);
         }
-        public void SetAsFirstSibling() => SetSiblingIndex(0);
-        public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
         public Transform Find(string path)
         {
             var t = this;
@@ -83,14 +73,11 @@ namespace UnityEngine
             }
             return t;
         }
-        public Transform FindChild(string name) => Find(name);
 
         public void Translate(Vector3 translation) => Translate(translation, Space.Self);
         public void Translate(Vector3 translation, Space relativeTo) => position = position + (relativeTo == Space.Self ? rotation * translation : translation);
-        public void Translate(float x, float y, float z, Space relativeTo = Space.Self) => Translate(new Vector3(x, y, z), relativeTo);
         public void Rotate(Vector3 eulers) => Rotate(eulers, Space.Self);
         public void Rotate(Vector3 eulers, Space relativeTo) => Apply(Quaternion.Euler(eulers.x, eulers.y, eulers.z), relativeTo);
-        public void Rotate(float x, float y, float z, Space relativeTo = Space.Self) => Rotate(new Vector3(x, y, z), relativeTo);
         public void Rotate(Vector3 axis, float angle) => Rotate(axis, angle, Space.Self);
         public void Rotate(Vector3 axis, float angle, Space relativeTo) => Apply(Quaternion.AngleAxis(angle, axis), relativeTo);
         void Apply(Quaternion q, Space s) { if (s == Space.Self) lrot = lrot * q; else rotation = q * rotation; }
@@ -154,7 +141,6 @@ namespace UnityEngine
         public Vector2 anchorMax { get => aMax; set => aMax = value; }
         public Vector2 pivot { get => piv; set => piv = value; }
         public Vector2 anchoredPosition { get => aPos; set => aPos = value; }
-        public Vector3 anchoredPosition3D { get => new Vector3(aPos.x, aPos.y, z); set { aPos = value; z = value.z; } }
         public Vector2 sizeDelta { get => size; set => size = value; }
         public Vector2 offsetMin
         {
@@ -165,12 +151,6 @@ namespace UnityEngine
         {
             get => new Vector2(aPos.x + size.x * (1 - piv.x), aPos.y + size.y * (1 - piv.y));
             set { var min = offsetMin; size = value - min; aPos = new Vector2(min.x + size.x * piv.x, min.y + size.y * piv.y); }
-        }
-        public void SetSizeWithCurrentAnchors(int axis, float s)
-        {
-            var ps = ParentSize;
-            if (axis == 0) size = new Vector2(s - ps.x * (aMax.x - aMin.x), size.y);
-            else size = new Vector2(size.x, s - ps.y * (aMax.y - aMin.y));
         }
         // corners: bottom-left, top-left, top-right, bottom-right, in world space
         public void GetWorldCorners(Vector3[] corners)

@@ -55,10 +55,8 @@ namespace UnityEngine.UI
         [SerializeField] protected string m_Text = "";
         [SerializeField] Font m_Font;
         [SerializeField] int m_FontSize = 14;
-        public TextAnchor alignment;
         public bool resizeTextForBestFit;
         public int resizeTextMinSize = 10, resizeTextMaxSize = 40;
-        public bool supportRichText = true;
         [System.NonSerialized] TextGenerator generator;
 
         public virtual string text
@@ -107,10 +105,7 @@ namespace UnityEngine.UI
 
     public struct SpriteState
     {
-        public Sprite highlightedSprite { get; set; }
         public Sprite pressedSprite { get; set; }
-        public Sprite selectedSprite { get; set; }
-        public Sprite disabledSprite { get; set; }
     }
 
     public class Selectable : UIBehaviour
@@ -225,12 +220,12 @@ namespace UnityEngine.UI
 
         public bool AnyTogglesOn() => m_Toggles.Exists(t => t.isOn);
 
-        public void SetAllTogglesOff(bool sendCallback = true)
+        public void SetAllTogglesOff()
         {
             bool old = m_AllowSwitchOff;
             m_AllowSwitchOff = true;
             foreach (var t in m_Toggles.ToArray())
-                if (sendCallback) t.isOn = false; else t.SetIsOnWithoutNotify(false);
+                t.isOn = false;
             m_AllowSwitchOff = old;
         }
     }
@@ -242,29 +237,27 @@ namespace UnityEngine.UI
         public class SliderEvent : UnityEvent<float> { }
         public SliderEvent onValueChanged = new SliderEvent();
         public Direction direction;
-        public RectTransform fillRect, handleRect;
-        [SerializeField] float m_MinValue, m_MaxValue = 1f, m_Value;
+        public RectTransform fillRect;
+        [SerializeField] float m_MaxValue = 1f, m_Value;
         [SerializeField] bool m_WholeNumbers;
 
-        public float minValue { get => m_MinValue; set { if (m_MinValue == value) return; m_MinValue = value; Set(m_Value); } }
         public float maxValue { get => m_MaxValue; set { if (m_MaxValue == value) return; m_MaxValue = value; Set(m_Value); } }
         public bool wholeNumbers { get => m_WholeNumbers; set { if (m_WholeNumbers == value) return; m_WholeNumbers = value; Set(m_Value); } }
         public virtual float value { get => m_WholeNumbers ? Mathf.Round(m_Value) : m_Value; set => Set(value); }
         public float normalizedValue
         {
-            get => Mathf.Approximately(m_MinValue, m_MaxValue) ? 0 : Mathf.InverseLerp(m_MinValue, m_MaxValue, value);
-            set => this.value = Mathf.Lerp(m_MinValue, m_MaxValue, value);
+            get => Mathf.Approximately(0, m_MaxValue) ? 0 : Mathf.InverseLerp(0, m_MaxValue, value);
+            set => this.value = Mathf.Lerp(0, m_MaxValue, value);
         }
-        public void SetValueWithoutNotify(float v) => Set(v, false);
 
-        float Clamp(float v) { v = Mathf.Clamp(v, m_MinValue, m_MaxValue); return m_WholeNumbers ? Mathf.Round(v) : v; }
+        float Clamp(float v) { v = Mathf.Clamp(v, 0, m_MaxValue); return m_WholeNumbers ? Mathf.Round(v) : v; }
 
-        protected virtual void Set(float input, bool sendCallback = true)
+        protected virtual void Set(float input)
         {
             float v = Clamp(input);
             if (m_Value == v) return;
             m_Value = v;
-            if (sendCallback) onValueChanged.Invoke(v);
+            onValueChanged.Invoke(v);
         }
 
         // Moves the value to where the pointer is along the slider (its fill area if set, else itself).
@@ -393,23 +386,19 @@ namespace UnityEngine.UI
     public class LayoutElement : UIBehaviour, ILayoutElement, ILayoutIgnorer
     {
         [SerializeField] bool m_IgnoreLayout;
-        [SerializeField] float m_MinWidth = -1, m_MinHeight = -1, m_PreferredWidth = -1, m_PreferredHeight = -1, m_FlexibleWidth = -1, m_FlexibleHeight = -1;
+        [SerializeField] float m_MinWidth = -1, m_MinHeight = -1, m_PreferredWidth = -1, m_PreferredHeight = -1;
         public virtual bool ignoreLayout { get => m_IgnoreLayout; set => m_IgnoreLayout = value; }
         public virtual float minWidth { get => m_MinWidth; set => m_MinWidth = value; }
         public virtual float minHeight { get => m_MinHeight; set => m_MinHeight = value; }
         public virtual float preferredWidth { get => m_PreferredWidth; set => m_PreferredWidth = value; }
         public virtual float preferredHeight { get => m_PreferredHeight; set => m_PreferredHeight = value; }
-        public virtual float flexibleWidth { get => m_FlexibleWidth; set => m_FlexibleWidth = value; }
-        public virtual float flexibleHeight { get => m_FlexibleHeight; set => m_FlexibleHeight = value; }
     }
 
     [RequireComponent(typeof(RectTransform))]
     public abstract class LayoutGroup : UIBehaviour, ILayoutElement
     {
         [SerializeField] protected RectOffset m_Padding = new RectOffset();
-        public TextAnchor childAlignment;
         public RectOffset padding { get => m_Padding; set => m_Padding = value; }
-        protected RectTransform rectTransform => GetComponent<RectTransform>() ?? transform as RectTransform;
 
         // The active children that take part in layout.
         protected List<RectTransform> rectChildren
