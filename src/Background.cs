@@ -26,6 +26,12 @@ public class Background : MonoBehaviour
         GameEvents.IncreaseSpeed += OnIncreaseSpeed;
     }
 
+    private void OnDestroy()
+    {
+        GameEvents.Pause -= OnPause;
+        GameEvents.IncreaseSpeed -= OnIncreaseSpeed;
+    }
+
     private void Update()
     {
         if (!playing || paused)

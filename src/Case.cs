@@ -132,14 +132,14 @@ public class Case : Item, IConsumable
     public Picklock RandomizePicklockCount(ItemPrefab item)
     {
         var p = item.item as Picklock;
-        p.count = UnityEngine.Random.Range(picklockMinValue, picklockMaxValue);
+        p.count = UnityEngine.Random.Range(picklockMinValue, picklockMaxValue + 1);
         return p;
     }
 
     public Cash RandomizeCashCount(ItemPrefab item)
     {
         var c = item.item as Cash;
-        c.count = UnityEngine.Random.Range(cashMinValue, cashMaxValue);
+        c.count = UnityEngine.Random.Range(cashMinValue, cashMaxValue + 1);
         return c;
     }
 }

@@ -26,6 +26,11 @@ public class ColorCorrectionControl : MonoBehaviour {
         GameEvents.QualityChange += OnQualityChange;
 	}
 
+    private void OnDestroy()
+    {
+        GameEvents.QualityChange -= OnQualityChange;
+    }
+
     private void OnQualityChange(bool isOn)
     {
         // Turning quality off disables both the ramp effect and the light.

@@ -27,6 +27,12 @@ public class CraftSlot : MonoBehaviour, IDragHandler, IEndDragHandler, IPointerC
         MenuEvents.UpdateCraftSlots += CraftSlotUpdate;
     }
 
+    void OnDestroy()
+    {
+        MenuEvents.ClearCraftSlots -= CraftSlotClear;
+        MenuEvents.UpdateCraftSlots -= CraftSlotUpdate;
+    }
+
     public void OnDrop(PointerEventData eventData)
     {
         if(CraftInventoryControll.Instance.selectedSlot == null )

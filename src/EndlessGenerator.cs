@@ -263,6 +263,9 @@ public class EndlessGenerator : BaseGenerator
     // Установка рекорда в журнал
     private void OnDestroy()
     {
+        GameEvents.PlayerDead -= OnPlayerDead;
+        GameEvents.PlayerRevived -= OnPlayerRevived;
+        GameEvents.Pause -= OnPause;
         if (!active)
             return;
 

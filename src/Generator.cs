@@ -40,6 +40,11 @@ public class Generator : BaseGenerator
         }
     }
 
+    private void OnDestroy()
+    {
+        GameEvents.Pause -= OnPause;
+    }
+
     protected override void Update()
     {
         // Генерация нового уровня

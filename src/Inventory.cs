@@ -481,7 +481,7 @@ public class Inventory : MonoBehaviour
     {
         if (caseAutoOpen)
         {
-            var price = selectedSlot.item.id + 1;
+            var price = selectedSlot.item.id % CRYSTAL_PRICE + 1;
             if (cashCount < price)
             {
                 string header = LangManager.GetString("MB_NotificationHeader");
@@ -761,6 +761,15 @@ public class Inventory : MonoBehaviour
             MenuUIManager.Instance.footerShadow.SetActive(false);
     }
 
+    public void OnDestroy()
+    {
+        MenuEvents.SlotSelected -= OnSlotSelected;
+        MenuEvents.ItemRemoved -= OnItemRemoved;
+        MenuEvents.CaseEndOpening -= OnCaseEndOpening;
+        MenuEvents.AddCash -= OnAddCash;
+        MenuEvents.AddPicklocks -= OnAddPicklocks;
+    }
+
     public void SetFilter(int f)
     {
         filter = (FilterType) f;
@@ -897,7 +906,7 @@ public class Inventory : MonoBehaviour
 
         if (isOn)
         {
-            var price = selectedSlot.item.id + 1;
+            var price = selectedSlot.item.id % CRYSTAL_PRICE + 1;
             if (cashCount >= price)
                 menu.footerButton.interactable = true;
         }

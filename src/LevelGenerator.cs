@@ -382,6 +382,9 @@ public class LevelGenerator : BaseGenerator
     // Подсчёт дистанции
     private void OnDestroy()
     {
+        GameEvents.PlayerDead -= OnPlayerDead;
+        GameEvents.PlayerRevived -= OnPlayerRevived;
+        GameEvents.Pause -= OnPause;
         if (!active)
             return;
 

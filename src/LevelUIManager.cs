@@ -309,6 +309,10 @@ public class LevelUIManager : MonoBehaviour
     
     public void OnDestroy()
     {
+        GameEvents.PicklockTake -= OnPicklockTake;
+        GameEvents.DistanceChange -= OnDistanceChange;
+        GameEvents.PlayerDead -= OnPlayerDead;
+        GameEvents.PlayerRevived -= OnPlayerRevived;
         Instance = null;
     }
 }

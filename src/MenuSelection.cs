@@ -12,6 +12,11 @@ public class MenuSelection : MonoBehaviour
         collider.enabled = true;
     }
 
+    public void OnDestroy()
+    {
+        MenuEvents.HighlightChange -= OnHighlightChange;
+    }
+
     public void OnMouseDown()
     {
         if (!enabled || MenuUIManager.pause)

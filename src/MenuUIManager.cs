@@ -1121,6 +1121,8 @@ public class MenuUIManager : MonoBehaviour
 
     public void OnDestroy()
     {
+        MenuEvents.MenuSelected -= OnMenuSelected;
+        MenuEvents.MenuBack -= OnMenuBack;
         Instance = null;
     }
 

@@ -21,6 +21,11 @@ public class PicklockTimer : MonoBehaviour
         MenuEvents.CaseStartOpening += OnCaseStartOpening;
     }
 
+    public void OnDestroy()
+    {
+        MenuEvents.CaseStartOpening -= OnCaseStartOpening;
+    }
+
     void OnCaseStartOpening()
     {
         StartCoroutine(Pick());

@@ -323,6 +323,9 @@ public class Player : MonoBehaviour {
 
 	//Scene destroyed => level completed BUT physical damage might be = 0
 	public void OnDestroy() {
+		GameEvents.Pause -= OnPause;
+		GameEvents.IncreaseSpeed -= OnIncreaseSpeed;
+		GameEvents.PlayerRevived -= OnPlayerRevived;
 		if (SLManager.dataLoaded)
 		{
 			SLManager.AddRecivedDamage((int)damageCounter); //here damageCounter still count damage

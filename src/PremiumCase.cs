@@ -47,8 +47,7 @@ public class PremiumCase : Item, IConsumable
                 items.Add(itemPrefabs[i]);
 		}
         ItemPrefab _item = items[Random.Range(0, items.Count)];
-        RandomizeResists(_item);
-        return _item.item;
+        return RandomizeResists(_item);
     }
 
     public Wearable RandomizeResists(ItemPrefab item)

@@ -52,6 +52,10 @@ public class RevivalAnimation : MonoBehaviour {
         revivalCost = Inventory.Instance != null ? Inventory.Instance.consumablePrefabs[23].consumable.price : 60;
     }
 
+    void OnDestroy() {
+        GameEvents.PlayerDead -= OnPlayerDead;
+    }
+
     void Update() {
         float v = rigidBodies[0].velocity.magnitude;
         if (v < 1.0f) {

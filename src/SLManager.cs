@@ -613,6 +613,8 @@ public class SLManager : MonoBehaviour
 
             items.Remove(item);
             data.stringItems.RemoveAt(itemIndex);
+            if (data.equipedItem > itemIndex)
+                PlayerPrefs.SetInt(EQUIPED_ITEM, --data.equipedItem);
 
             PlayerPrefs.SetInt(ITEM_COUNT, items.Count);
         }

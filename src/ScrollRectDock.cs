@@ -21,7 +21,7 @@ public class ScrollRectDock : MonoBehaviour, IEndDragHandler
 		var group = scrollRect.content.GetComponent<HorizontalLayoutGroup>();
 		spacing = group.spacing;
 		padding = group.padding;
-		width = scrollRect.content.rect.size.y - padding.left - padding.right;
+		width = scrollRect.content.rect.size.y - padding.top - padding.bottom;
 	}
 
 	public void OnEndDrag(PointerEventData eventData)

@@ -403,6 +403,7 @@ public class ShopController : MonoBehaviour, IDragHandler, IEndDragHandler, IPoi
 
     public void OnDestroy()
     {
+        MenuEvents.AddCash -= OnAddCash;
         Instance = null;
     }
 

@@ -23,6 +23,7 @@ public class StatusBarLayout : MonoBehaviour {
     private float width;
 
     private Coroutine dock;
+    private int dockId;
 
     private void Awake()
     {
@@ -113,10 +114,14 @@ public class StatusBarLayout : MonoBehaviour {
         // The row only needs to slide if something followed the removed item.
         if (id < items.Count)
         {
-            // A slide already running is stopped and restarted from the current positions.
+            // A slide already running is stopped and restarted from the current positions, from the
+            // first item either slide moves.
             if(dock != null)
+            {
                 StopCoroutine(dock);
-            dock = StartCoroutine(Dock(id));
+                id = Mathf.Min(id, dockId);
+            }
+            dock = StartCoroutine(Dock(dockId = id));
         }
     }
 
@@ -137,8 +142,9 @@ public class StatusBarLayout : MonoBehaviour {
             float dt = Time.deltaTime * 3;
             t += dt;
 
-            // Items before id are already in place and are not moved.
-            for (int i = id; i < items.Count; i++)
+            // Items before id are already in place and are not moved; items added since the start
+            // were placed at their slots, and items removed at the end need no move.
+            for (int i = id; i < items.Count && i < to.Length; i++)
             {
                 items[i].rect.localPosition = new Vector3(Mathf.SmoothStep(from[i].x, to[i].x, t), 0);
             }
@@ -153,6 +159,7 @@ public class StatusBarLayout : MonoBehaviour {
 
     public void OnDestroy()
     {
+        GameEvents.StatusBarRemoveItem -= OnRemoveItem;
         Instance = null;
     }
 }

@@ -45,7 +45,7 @@ public class TextAutoSizeBestfit : Text {
 
             if (w > width)
             {
-                st = st.Substring(0, st.Length - 3) + "...";
+                st = st.Substring(0, Mathf.Max(0, st.Length - 3)) + "...";
                 break;
             }
             st += c;

@@ -21,6 +21,11 @@ public class TooltipController : MonoBehaviour
         drawLine = true;
     }
 
+    private void OnDestroy()
+    {
+        MenuEvents.HighlightChange -= OnHighlightChange;
+    }
+
     private void DrawLine(Vector2 start, Vector2 end, float width)
     {
         Vector2 d = end - start;

@@ -18,6 +18,11 @@ public class TouchControl : MonoBehaviour
         GameEvents.Pause += OnPause;
     }
 
+    private void OnDestroy()
+    {
+        GameEvents.Pause -= OnPause;
+    }
+
     private void Update()
     {
         for (int i = 0; i < Input.touchCount; i++)

@@ -20,6 +20,12 @@ public class UIShadowControl : MonoBehaviour
         }
     }
 
+    void OnDestroy()
+    {
+        MenuEvents.QualityChange -= OnQualityChange;
+        GameEvents.QualityChange -= OnQualityChange;
+    }
+
     void OnQualityChange(bool isOn)
     {
         shadow.enabled = isOn;

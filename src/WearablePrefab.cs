@@ -63,7 +63,7 @@ public class WearablePrefab : ItemPrefab
         min = Mathf.RoundToInt(min * multiplierCurve.Evaluate((float) level));
         max = Mathf.RoundToInt(max * multiplierCurve.Evaluate((float) level));
         
-        value = Random.Range(min, max);
+        value = Random.Range(min, max + 1);
         return value;
     }
 

@@ -155,6 +155,18 @@ public class BackpackTests : GameTest
         Assert.IsType<Evasionability>(Assert.Single(Status));
     }
 
+    // Two effects that end in one frame, one between them, leave the bar closed up.
+    [Fact]
+    public void StatusBarClosesUpWhenEffectsEnd()
+    {
+        OpenBackpack("2_8_1", "2_9_1", "2_14_1");
+        foreach (int i in new[] { 1, 2, 3, 4 }) Use("BackpackConsumable(Clone)#" + i);
+        Run(11);
+        var bar = Find("StatusBar").GetComponentsInChildren<StatusBarItem>();
+        Assert.Equal(new[] { typeof(Evasionability), typeof(Resistability), typeof(Resistability) }, bar.Select(s => s.ability.GetType()));
+        Assert.Equal(new[] { 0, 1, 2 }.Select(i => i * (Screen.height * 0.07f + 5) + 5), bar.Select(s => s.rect.localPosition.x));
+    }
+
     // Each effect holds while it lasts and is taken back after: health a hit takes (as a share of a plain hit), the hit box.
     [Theory]
     [InlineData(15, 0, true)]   // adrenalin: the damage bar takes it

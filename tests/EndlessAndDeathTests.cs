@@ -78,6 +78,7 @@ public class EndlessAndDeathTests : GameTest
         Assert.Equal(before + 0.5f, Speed, 2);
         Host.Wait(120);
         Assert.InRange(Speed, 25f, 25.01f);
+        Assert.Empty(DeadHandlers); // the traps of the rooms passed no longer hear the speed-up
     }
 
     // A run of some 250 m (the distance is set, two picklocks are touched as they come), then a death by the traps.

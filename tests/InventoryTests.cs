@@ -96,7 +96,7 @@ public class InventoryTests : GameTest
         Assert.Equal(new[] { "0_6_20_2_3_4_10", "1_9_2", "2_0_3" }, SavedItems);
     }
 
-    // The try at a zone-9 case (security 0.55): with seed 7 the first try breaks a picklock, the second opens the case (14 crystals).
+    // The try at a zone-9 case (security 0.55): with seed 7 the first try breaks a picklock, the second opens the case (15 crystals).
     [Fact]
     public void CaseOpensOnASuccessfulTryAndABreakCostsAPicklock()
     {
@@ -114,8 +114,8 @@ public class InventoryTests : GameTest
 
         Do("click", "FooterButton");
         Do("wait", "3");
-        Assert.Equal("Crystals: 14", TextOf("ItemText"));
-        Assert.Equal(114, PlayerPrefs.GetInt(SLManager.CASH));
+        Assert.Equal("Crystals: 15", TextOf("ItemText"));
+        Assert.Equal(115, PlayerPrefs.GetInt(SLManager.CASH));
         Assert.Equal(1, PlayerPrefs.GetInt(SLManager.OPENED_CHESTS));
         Assert.Equal(4, PlayerPrefs.GetInt(SLManager.PICKLOCKS));
         Assert.Contains("1_9_1", SavedItems);
@@ -128,8 +128,8 @@ public class InventoryTests : GameTest
     // What a zone-9 case gives on a successful try, by seed: a wearable with level-9 resists (Heavy Armor: physical 34..50 times 3),
     // picklocks (counted as collected), a scheme; each slot and save entry added.
     [Theory]
-    [InlineData(8, "0_12_114_31_37_29_27", 5, 6)]
-    [InlineData(6, "2_0_3", 12, 5)]
+    [InlineData(8, "0_12_115_31_38_30_27", 5, 6)]
+    [InlineData(6, "2_0_3", 13, 5)]
     [InlineData(17, "3_2_1", 5, 6)]
     public void ASuccessfulTryAddsWhatTheCaseGives(int seed, string lastSaved, int picklocks, int slots)
     {

@@ -187,9 +187,11 @@ public class MapAndLevelTests : GameTest
         Yes("RestartButton");
         Assert.True(saw == null);
         Assert.Equal(("Level", 2), (SceneManager.GetActiveScene().name, All<CircularSaw>().Length));
+        Assert.Empty(DeadHandlers); // the menu's and the first run's handlers left with them
         Click("PauseButton");
         Yes("MenuButton");
         Assert.Equal("Menu", SceneManager.GetActiveScene().name);
+        Assert.Empty(DeadHandlers);
     }
 
     // The guide stops all but its trap until the trap is touched; the trap type is guided once, until a level is chosen.

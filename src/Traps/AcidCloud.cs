@@ -30,6 +30,11 @@ namespace Traps {
 			GameEvents.IncreaseSpeed += OnIncreaseSpeed;
 		}
 
+		protected override void OnDestroy() {
+			base.OnDestroy();
+			GameEvents.IncreaseSpeed -= OnIncreaseSpeed;
+		}
+
 		protected override void Update() {
 			base.Update();
 

@@ -66,6 +66,12 @@ namespace Traps
             coroutine = StartCoroutine("Active");
             GameEvents.IncreaseSpeed += OnIncreaseSpeed;
         }
+
+        protected override void OnDestroy()
+        {
+            base.OnDestroy();
+            GameEvents.IncreaseSpeed -= OnIncreaseSpeed;
+        }
         public override void OnTouchStart(Transform t, int touchId, int fingerId)
         {
             base.OnTouchStart(t, touchId, fingerId);

@@ -27,7 +27,7 @@ namespace Utilities
             float msec = deltaTime * 1000.0f;
             float fps = 1.0f / deltaTime;
             string text = string.Format("{0:0.0} ms ({1:0.} fps)", msec, fps);
-            GUI.Label(rect, Screen.dpi.ToString(), style);
+            GUI.Label(rect, text, style);
         }
     }
 }

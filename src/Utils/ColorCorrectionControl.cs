@@ -19,6 +19,11 @@ namespace Utils
             ccr.enabled = SLManager.GetQualityStatus();
         }
 
+        private void OnDestroy()
+        {
+            MenuEvents.QualityChange -= OnQualityChange;
+        }
+
         private void OnQualityChange(bool isOn)
         {
             ccr.enabled = isOn;
