@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Linq;
+using System.Globalization;
 using Utilities;
 using Random = UnityEngine.Random;
 
@@ -66,7 +67,7 @@ public class EndlessGenerator : BaseGenerator
             {
                 string[] roomTraps = data.levelData[i].Split(' ');
                 int trapId = int.Parse(roomTraps[0]);
-                float chance = float.Parse(roomTraps[1]);
+                float chance = float.Parse(roomTraps[1], CultureInfo.InvariantCulture);
                 bool hasCooldown = bool.Parse(roomTraps[2]);
 
                 Traps.Trap trapPrefab = data._trapPrefabs[trapId].trap;

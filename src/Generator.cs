@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using System.Linq;
 using System.IO;
+using System.Globalization;
 using Utilities;
 using Random = UnityEngine.Random;
 
@@ -159,7 +160,7 @@ public class Generator : BaseGenerator
         string path = string.Format("Assets/Resources/Levels/{0}/level_{1}_{2}.txt", d, (int)data.zone, data.level);
 
         _rooms = new string[roomCount + 1];
-        _rooms[0] = string.Format("{0} {1}", 0, speed);
+        _rooms[0] = string.Format(CultureInfo.InvariantCulture, "{0} {1}", 0, speed);
         
         for (int i = 0; i < rooms.Count; i++)
         {

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 public class GeneratorData : MonoBehaviour 
@@ -89,7 +90,7 @@ public class GeneratorData : MonoBehaviour
             gameMode = (GameMode)int.Parse(val[0]);
             LevelInfo.gameMode = gameMode;            
 
-            startSpeed = float.Parse(val[1]);
+            startSpeed = float.Parse(val[1], CultureInfo.InvariantCulture);
         }
 
         // Если из редактора загружать игру
@@ -110,7 +111,7 @@ public class GeneratorData : MonoBehaviour
             {
                 var data = LoadFile(l);
                 string[] val = data[0].Split(' ');
-                startSpeed = float.Parse(val[1]);
+                startSpeed = float.Parse(val[1], CultureInfo.InvariantCulture);
             }
                         
             LevelInfo.gameMode = gameMode; // Установка выбранного мода в информацию об игре

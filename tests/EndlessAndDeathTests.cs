@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -81,6 +82,28 @@ public class EndlessAndDeathTests : GameTest
         Assert.Empty(DeadHandlers); // the traps of the rooms passed no longer hear the speed-up
     }
 
+    // Under a locale with a decimal comma the level files' dot decimals read the same: the endless file's speed and chances,
+    // level_3_0's speed (11.5) and its lasers at x -11.5 and 11.5.
+    [Fact]
+    public void LevelFilesReadTheSameUnderADecimalCommaLocale()
+    {
+        PlayerPrefs.SetInt("ZONE_ID_3_Normal", 1);
+        PlayerPrefs.SetInt("LEVEL_ID_3_0_Normal", 1);
+        var culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try
+        {
+            PlayEndless();
+            var file = ((TextAsset)Resources.Load("Levels/Normal/level_1_" + (LevelInfo.subLevel + 8))).text.Split('\n', StringSplitOptions.RemoveEmptyEntries);
+            var read = GeneratorData.instance._trapPrefabs.Select(p => p.trap.chance).Prepend(GeneratorData.instance.startSpeed);
+            Assert.Equal(file.Select(l => l.Split(' ')[1]), read.Select(f => f.ToString(CultureInfo.InvariantCulture)));
+            Play(3, 0);
+            Assert.Equal(11.5f, GeneratorData.instance.startSpeed);
+            Assert.Contains(UnityEngine.Object.FindObjectsOfType<Traps.Laser>(), l => l.transform.localPosition.x == -11.5f);
+        }
+        finally { CultureInfo.CurrentCulture = culture; }
+    }
+
     // A run of some 250 m (the distance is set, two picklocks are touched as they come), then a death by the traps.
     [Theory]
     [InlineData(0)]
@@ -148,21 +171,25 @@ public class EndlessAndDeathTests : GameTest
         Assert.Equal(100, PlayerPrefs.GetInt(SLManager.CASH));
     }
 
-    // The revival starts the traps again: level_3_0's one-beam laser, switched off by the death, hurts again.
-    [Fact]
-    public void RevivalTurnsTheOneBeamLaserBackOn()
+    // The revival starts the traps again: level_3_0's one-beam laser and level_5_0's flashing laser, switched off by
+    // the death, hurt again with the beams they show.
+    [Theory]
+    [InlineData(3, "Laser1")]
+    [InlineData(5, "FlashingLaser4")]
+    public void RevivalTurnsTheLasersBackOn(int zone, string laser)
     {
         PlayerPrefs.SetString(SLManager.GUIDE, "False");
-        PlayerPrefs.SetInt("ZONE_ID_3_Normal", 1);
-        PlayerPrefs.SetInt("LEVEL_ID_3_0_Normal", 1);
-        Play(3, 0);
+        PlayerPrefs.SetInt("ZONE_ID_" + zone + "_Normal", 1);
+        PlayerPrefs.SetInt("LEVEL_ID_" + zone + "_0_Normal", 1);
+        Play(zone, 0);
         Player.Instance.health = 10;
         WaitForFinalScreen();
-        var beam = Find("Laser1(Clone)/Beam0").GetComponent<Collider>();
-        Assert.False(beam.enabled);
+        var beams = Find(laser + "(Clone)").GetComponentsInChildren<LineRenderer>();
+        Assert.All(beams, l => Assert.False(l.GetComponent<Collider>().enabled));
         Do("click", "ReviveButton");
         Host.Wait(2.5f);
-        Assert.True(beam.enabled);
+        Assert.All(beams, l => Assert.Equal(l.enabled, l.GetComponent<Collider>().enabled));
+        Assert.Contains(beams, l => l.enabled);
     }
 
     // Without a potion the revival costs the potion's price (60) in crystals; short of them the button is off.

@@ -251,6 +251,20 @@ public class MapAndLevelTests : GameTest
         .Concat(t.GetComponentsInChildren<Collider>().Select(c => c.enabled.ToString())));
     static bool Moves(Trap t) { var p = Pose(t); Do("wait", "0.3"); return p != Pose(t); }
 
+    // A trap set to be held (here level_0_1's moving saw) stops while the finger stays on it, and runs again on release.
+    [Fact]
+    public void HoldTrapStopsWhileHeld()
+    {
+        Save(0, 1);
+        Play(0, 1);
+        var saw = All<MovingSaw>().Single();
+        saw.pushType = PushTrap.PushType.Hold;
+        Do("hold", "MovingSaw(Clone)");
+        Assert.False(Moves(saw));
+        Do("release");
+        Assert.True(Moves(saw));
+    }
+
     // A touch on each trap class (TouchControl finds it): a tap that stops or switches off, a hold, a slide, a swipe, two fingers.
     [Theory]
     [InlineData(0, 1, "MovingSaw", "stop")]

@@ -148,16 +148,7 @@ namespace Traps
             GetComponent<Collider>().enabled = true;
             for (int i = 0; i < colliders.Length; i++)
             {
-                if (dir == 1)
-                {
-                    if (i < laserId)
-                        colliders[i].enabled = true;
-                }
-                else
-                {
-                    if (i > laserId)
-                        colliders[i].enabled = true;
-                }
+                colliders[i].enabled = lines[i].enabled;
             }
             coroutine = StartCoroutine("Active");
         }

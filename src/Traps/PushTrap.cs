@@ -28,7 +28,8 @@ namespace Traps {
 				}
 				else
 					isStopped = !isStopped;
-			}
+			} else
+				isStopped = true;
 		}
 
 		public override void OnTouchEnd(int touchId, int fingerId) {

@@ -4,6 +4,7 @@ using UnityEngine;
 using System.Linq;
 using UnityEngine.UI;
 using System;
+using System.Globalization;
 
 namespace Utilities
 {
@@ -11,12 +12,12 @@ namespace Utilities
     {
         /// <summary>
         /// Expects three comma-separated numbers with optional parentheses: "(1.5, 2, 3)" gives
-        /// (1.5, 2, 3). Fewer parts throw, and parsing follows the current culture.
+        /// (1.5, 2, 3). Fewer parts throw, and the numbers are read with a dot decimal whatever the culture.
         /// </summary>
         public static Vector3 ToVector3(this string s)
         {
             string[] split = s.Trim('(', ')').Split(',');
-            return new Vector3(float.Parse(split[0]), float.Parse(split[1]), float.Parse(split[2]));
+            return new Vector3(float.Parse(split[0], CultureInfo.InvariantCulture), float.Parse(split[1], CultureInfo.InvariantCulture), float.Parse(split[2], CultureInfo.InvariantCulture));
         }
 
         /// <summary>
