@@ -101,6 +101,7 @@ public class GeneratorData : MonoBehaviour
             if (gameMode == GameMode.Endless)
             {
                 l = Random.Range(9, 12);
+                LevelInfo.subLevel = l - 8;
             }
 
             if (gameMode == GameMode.Generator && GetComponent<Generator>().load == false)

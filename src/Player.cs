@@ -248,6 +248,7 @@ public class Player : MonoBehaviour {
 		if (IsAdrenalin) {
 			if (damageBar.value == health) {
 				Adrenalin(false);
+				Damage(amount);
 			} else {
 				float damageValue = damageBar.value - amount;
 				if (damageValue > health) {

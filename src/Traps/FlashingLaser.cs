@@ -92,7 +92,7 @@ namespace Traps
         {
             while (true)
             {
-                if (!enabled)
+                while (!enabled)
                     yield return new WaitForEndOfFrame();
                 lines[laserId].enabled = !lines[laserId].enabled;
                 particles[laserId].enableEmission = !particles[laserId].enableEmission;

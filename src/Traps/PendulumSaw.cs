@@ -43,13 +43,13 @@ namespace Traps
             if (dir == 1)
             {
                 if (saw.localRotation.eulerAngles.z > 325f)
-                    if (saw.localRotation.eulerAngles.z < 345f)
+                    if (saw.localRotation.eulerAngles.z < 345f && !audios[0].isPlaying)
                         audios[0].Play();
             }
             else
             {
                 if (saw.localRotation.eulerAngles.z > 15f)
-                    if (saw.localRotation.eulerAngles.z < 35f)
+                    if (saw.localRotation.eulerAngles.z < 35f && !audios[0].isPlaying)
                         audios[0].Play();
             }
         }

@@ -37,13 +37,13 @@ namespace Traps
             if (dir == 1)
             {
                 if (saw.localRotation.eulerAngles.z > 120f - 10f)
-                    if (saw.localRotation.eulerAngles.z < 120f + 10f)
+                    if (saw.localRotation.eulerAngles.z < 120f + 10f && !audios[0].isPlaying)
                         audios[0].Play();
             }
             else
             {
                 if (saw.localRotation.eulerAngles.z > 270f - 10f)
-                    if (saw.localRotation.eulerAngles.z < 270f + 10f)
+                    if (saw.localRotation.eulerAngles.z < 270f + 10f && !audios[0].isPlaying)
                         audios[0].Play();
             }
         }
