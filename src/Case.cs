@@ -100,7 +100,7 @@ public class Case : Item, IConsumable
         switch (selectedItem.GetType().ToString())
         {
             case "WearablePrefab":
-                return RandomizeResists(selectedItem, caseId % 10);
+                return RandomizeResists(selectedItem, caseId % SLManager.ZONE_COUNT);
 
             case "PicklockPrefab":
                 return RandomizePicklockCount(selectedItem);
@@ -109,23 +109,22 @@ public class Case : Item, IConsumable
                 return RandomizeCashCount(selectedItem);
 
             case "SchemePrefab":
-                var newScheme = new Scheme(scheme.item as Scheme) { count = 1 };
-                return newScheme;
+                return new Scheme(scheme.item as Scheme) { count = 1 };
 
             default:
                 return selectedItem.item;
         }
     }
 
-    public Wearable RandomizeResists(ItemPrefab item, int caseId)
+    public Wearable RandomizeResists(ItemPrefab item, int level)
     {
         var w = item as WearablePrefab;
         var newItem = new Wearable(w.item as Wearable, false);
-        newItem.physicalResist = w.GetResist(Traps.DamageType.Physical, caseId);
-        newItem.electricalResist = w.GetResist(Traps.DamageType.Electrical, caseId);
-        newItem.thermalResist = w.GetResist(Traps.DamageType.Thermal, caseId);
-        newItem.chemicalResist = w.GetResist(Traps.DamageType.Chemical, caseId);
-        newItem.value = (int)Mathf.RoundToInt(newItem.value*w.multiplierCurve.Evaluate(caseId)/2);
+        newItem.physicalResist = w.GetResist(Traps.DamageType.Physical, level);
+        newItem.electricalResist = w.GetResist(Traps.DamageType.Electrical, level);
+        newItem.thermalResist = w.GetResist(Traps.DamageType.Thermal, level);
+        newItem.chemicalResist = w.GetResist(Traps.DamageType.Chemical, level);
+        newItem.value = Mathf.RoundToInt(newItem.value*w.multiplierCurve.Evaluate(level)/2);
         return newItem;
     }
 

@@ -49,14 +49,14 @@ public class Data
     {
         itemsOpened = new List<int>();
         stringItems = new List<string>();
-        int o = 10;
-        zones = new int[][] { new int[o], new int[o], new int[o] };
-        levels = new int[][][] { new int[o][], new int[o][], new int[o][] };
-        recordDistance = new int[][] { new int[o], new int[o], new int[o] };
+        int zoneCount = SLManager.ZONE_COUNT;
+        zones = new int[][] { new int[zoneCount], new int[zoneCount], new int[zoneCount] };
+        levels = new int[][][] { new int[zoneCount][], new int[zoneCount][], new int[zoneCount][] };
+        recordDistance = new int[][] { new int[zoneCount], new int[zoneCount], new int[zoneCount] };
         overallProgress = new int[3];
         for (int j = 0; j < 3; ++j)
-            for (int i = 0; i < o; ++i)
-                levels[j][i] = new int[10];
+            for (int i = 0; i < zoneCount; ++i)
+                levels[j][i] = new int[Level.LEVEL_COUNT];
 
         zones[0][0] = 1;
         zones[1][0] = 1;

@@ -130,13 +130,13 @@ public class Inventory : MonoBehaviour
         if (equipedOutfitId != -1)
         {
             if(equipedOutfitId < itemPrefabs.Count)
-                equipedOutfit = itemPrefabs.Select(p => p.item).OfType<Wearable>().First(w1 => w1.Id == equipedOutfitId);
+                equipedOutfit = itemPrefabs.Select(p => p.item).OfType<Wearable>().First(w => w.Id == equipedOutfitId);
             else if(equipedOutfitId < itemPrefabs.Count + premiumItemPrefabs.Count)
-                equipedOutfit = premiumItemPrefabs.Select(p => p.item).OfType<Wearable>().First(w1 => w1.Id == equipedOutfitId);
+                equipedOutfit = premiumItemPrefabs.Select(p => p.item).OfType<Wearable>().First(w => w.Id == equipedOutfitId);
             else if(equipedOutfitId >= 1000)
-                equipedOutfit = craftItemPrefabs.Select(p => p.item).OfType<Wearable>().First(w1 => w1.Id == equipedOutfitId);
+                equipedOutfit = craftItemPrefabs.Select(p => p.item).OfType<Wearable>().First(w => w.Id == equipedOutfitId);
             else
-                equipedOutfit = OutfitControl.Instance.outfitPrefabs.First(w2 => w2.outfit.Id == equipedOutfitId).outfit;
+                equipedOutfit = OutfitControl.Instance.outfitPrefabs.First(p => p.outfit.Id == equipedOutfitId).outfit;
 
             characterSkin.sharedMesh = equipedOutfit.Mesh;
             characterSkin.sharedMaterial = equipedOutfit.Material;
@@ -333,7 +333,7 @@ public class Inventory : MonoBehaviour
         if (item is IConsumable)
         {
             var itemType = item.GetType();
-            var consumable = slots.Where(s1 => s1.item.GetType() == itemType).FirstOrDefault(s2 => s2.item.id == item.id);
+            var consumable = slots.Where(s => s.item.GetType() == itemType).FirstOrDefault(s => s.item.id == item.id);
             if (consumable != null)
                 return consumable;
             if (item is Consumable)
@@ -404,7 +404,7 @@ public class Inventory : MonoBehaviour
 
     public void ShowCase()
     {
-        var casePrefab = casePrefabs[selectedSlot.item.id % CRYSTAL_PRICE];
+        var casePrefab = casePrefabs[selectedSlot.item.id % SLManager.ZONE_COUNT];
         casePrefab.gameObject.SetActive(true);
         PicklockTimer.caseSafety = casePrefab.security;
 
@@ -429,7 +429,7 @@ public class Inventory : MonoBehaviour
 
             caseAutoOpenPanel.gameObject.SetActive(true);
             caseAutoOpenPanel.isOn = false;
-            caseAutoOpenPrice.text = (selectedSlot.item.id % CRYSTAL_PRICE + 1).ToString();
+            caseAutoOpenPrice.text = (selectedSlot.item.id % SLManager.ZONE_COUNT + 1).ToString();
 
             BlackPanel.FadeFromBlack(0.5f, () =>
             {
@@ -481,7 +481,7 @@ public class Inventory : MonoBehaviour
     {
         if (caseAutoOpen)
         {
-            var price = selectedSlot.item.id % CRYSTAL_PRICE + 1;
+            var price = selectedSlot.item.id % SLManager.ZONE_COUNT + 1;
             if (cashCount < price)
             {
                 string header = LangManager.GetString("MB_NotificationHeader");
@@ -520,7 +520,7 @@ public class Inventory : MonoBehaviour
     {
         if (success)
         {
-            var casePrefab = casePrefabs[selectedSlot.item.id % CRYSTAL_PRICE];
+            var casePrefab = casePrefabs[selectedSlot.item.id % SLManager.ZONE_COUNT];
             var _case = selectedSlot.item as Case;
 
             _case.count--;
@@ -713,7 +713,7 @@ public class Inventory : MonoBehaviour
     public void OnPicklocksSliderValueChanged(float value)
     {
         picklocksTradeCount.text = value.ToString();
-        picklocksTradePrice.text = (value*10).ToString();
+        picklocksTradePrice.text = (value*CRYSTAL_PRICE).ToString();
 
         if (value == 0)
             menu.footerButton.interactable = false;
@@ -871,8 +871,7 @@ public class Inventory : MonoBehaviour
 
         if (equipedItem.adaptive)
         {
-            var id = equipedItem.id;
-            return Instance.premiumItemPrefabs[id - Instance.itemPrefabs.Count].Adapt((int)LevelInfo.zone);
+            return Instance.premiumItemPrefabs[equipedItem.id - Instance.itemPrefabs.Count].Adapt((int)LevelInfo.zone);
         }
         else
             return equipedItem;
@@ -906,7 +905,7 @@ public class Inventory : MonoBehaviour
 
         if (isOn)
         {
-            var price = selectedSlot.item.id % CRYSTAL_PRICE + 1;
+            var price = selectedSlot.item.id % SLManager.ZONE_COUNT + 1;
             if (cashCount >= price)
                 menu.footerButton.interactable = true;
         }

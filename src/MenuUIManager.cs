@@ -203,7 +203,7 @@ public class MenuUIManager : MonoBehaviour
         {
             Consumable consumable = new Consumable(Inventory.Instance.consumablePrefabs[23].consumable);
             consumable.count = 1;
-            Slot slot = Inventory.Instance.CreateSlot(consumable);
+            Inventory.Instance.CreateSlot(consumable);
 
             SLManager.SetConsumable(consumable);
             SLManager.SetRevivialTime(time);
@@ -826,8 +826,7 @@ public class MenuUIManager : MonoBehaviour
 
         while (t < 1.1f)
         {
-            float v = Time.deltaTime * SPEED;
-            t += v;
+            t += Time.deltaTime * SPEED;
 
             if (anchored)
             {
@@ -1063,13 +1062,13 @@ public class MenuUIManager : MonoBehaviour
     {
         MenuEvents.OnMenuSelected("MenuMap");
 
-        int nextZone = (int)LevelInfo.zone + 1;
+        int nextZoneIndex = (int)LevelInfo.zone + 1;
 
-        if (nextZone < 10)
+        if (nextZoneIndex < SLManager.ZONE_COUNT)
         {
             float height = Screen.height * 0.1f;
-            float next = nextZone * height;
-            float clamp = zoneScrollRect.viewport.rect.height - (height * 10 - next);
+            float next = nextZoneIndex * height;
+            float clamp = zoneScrollRect.viewport.rect.height - (height * SLManager.ZONE_COUNT - next);
 
             if (clamp < 0)
             {

@@ -411,8 +411,8 @@ public class SLManager : MonoBehaviour
         if (w.Id < 16 && !data.itemsOpened.Contains(w.Id))
         {
             data.itemsOpened.Add(w.Id);
-            var items = string.IsNullOrEmpty(PlayerPrefs.GetString(ITEMS_OPENED)) ? w.Id.ToString() : PlayerPrefs.GetString(ITEMS_OPENED) + "_" + w.Id;
-            PlayerPrefs.SetString(ITEMS_OPENED, items);
+            var openedIds = string.IsNullOrEmpty(PlayerPrefs.GetString(ITEMS_OPENED)) ? w.Id.ToString() : PlayerPrefs.GetString(ITEMS_OPENED) + "_" + w.Id;
+            PlayerPrefs.SetString(ITEMS_OPENED, openedIds);
 
             GooglePlayServicesManager.AllItemsFoundAchievement();
         }
@@ -491,8 +491,8 @@ public class SLManager : MonoBehaviour
         else
         {
             keyName = string.Format("{0}_{1}", ITEM, itemIndex);
-            var case2 = items[itemIndex] as Case;
-            itemCount = (case2.count += _case.count);
+            var storedCase = items[itemIndex] as Case;
+            itemCount = (storedCase.count += _case.count);
         }
 
         string item = string.Format("{0}_{1}_{2}", 1, _case.id, itemCount);
@@ -525,8 +525,8 @@ public class SLManager : MonoBehaviour
         else
         {
             keyName = string.Format("{0}_{1}", ITEM, itemIndex);
-            var consumable2 = items[itemIndex] as Consumable;
-            itemCount = (consumable2.count += consumable.count);
+            var storedConsumable = items[itemIndex] as Consumable;
+            itemCount = (storedConsumable.count += consumable.count);
         }
 
         string item = string.Format("{0}_{1}_{2}", 2, consumable.id, itemCount);
@@ -559,8 +559,8 @@ public class SLManager : MonoBehaviour
         else
         {
             keyName = string.Format("{0}_{1}", ITEM, itemIndex);
-            var scheme2 = items[itemIndex] as Scheme;
-            itemCount = (scheme2.count += scheme.count);
+            var storedScheme = items[itemIndex] as Scheme;
+            itemCount = (storedScheme.count += scheme.count);
         }
 
         string item = string.Format("{0}_{1}_{2}", 3, scheme.id, itemCount);
@@ -604,11 +604,11 @@ public class SLManager : MonoBehaviour
 
             for (int i = itemIndex + 1; i < items.Count; i++)
             {
-                var equipedItemString = PlayerPrefs.GetString(string.Format("{0}_{1}", ITEM, i));
+                var shiftedItemString = PlayerPrefs.GetString(string.Format("{0}_{1}", ITEM, i));
 
                 PlayerPrefs.DeleteKey(string.Format("{0}_{1}", ITEM, i));
 
-                PlayerPrefs.SetString(string.Format("{0}_{1}", ITEM, i - 1), equipedItemString);
+                PlayerPrefs.SetString(string.Format("{0}_{1}", ITEM, i - 1), shiftedItemString);
             }
 
             items.Remove(item);
@@ -687,7 +687,7 @@ public class SLManager : MonoBehaviour
     public static void SetZoneStatus(int zoneId, Status status)
     {
         int statusInInt = 0;
-        int i = 0;
+        int stars = 0;
 
         switch (status)
         {
@@ -698,14 +698,14 @@ public class SLManager : MonoBehaviour
                 for (int level = 0; level < 9; level++)
                 {
                     var levelState = GetLevelStatus(zoneId, level);
-                    i += ((int)levelState);
+                    stars += ((int)levelState);
 
                 }
 
-                if (i == 45) statusInInt = 6;
-                else if (i >= 36) statusInInt = 5;
-                else if (i >= 27) statusInInt = 4;
-                else if (i >= 18) statusInInt = 3;
+                if (stars == 45) statusInInt = 6;
+                else if (stars >= 36) statusInInt = 5;
+                else if (stars >= 27) statusInInt = 4;
+                else if (stars >= 18) statusInInt = 3;
                 else statusInInt = 2;
 
                 break;
@@ -788,7 +788,7 @@ public class SLManager : MonoBehaviour
                     if (j == 0) data.zones[i][j] = PlayerPrefs.GetInt(ZONE_ID + "_" + j + LevelInfo.DifficultyName(i), 1);
                     else data.zones[i][j] = PlayerPrefs.GetInt(ZONE_ID + "_" + j + LevelInfo.DifficultyName(i), unlockedLevels ? 1 : 0);
 
-                    for (int k = 0; k < ZONE_COUNT; k++)
+                    for (int k = 0; k < Level.LEVEL_COUNT; k++)
                     {
                         if (j == 0 && k == 0)
                         {
@@ -849,10 +849,10 @@ public class SLManager : MonoBehaviour
             for (int i = 0; i < itemCount; i++)
             {
                 var str = PlayerPrefs.GetString(string.Format("{0}_{1}", ITEM, i));
-                var w = str.Split(new char[] { '_' });
+                var itemValues = str.Split(new char[] { '_' });
 
                 data.stringItems.Add(str);
-                CreateItem(w);
+                CreateItem(itemValues);
 
             }
 
@@ -881,7 +881,7 @@ public class SLManager : MonoBehaviour
 
                 AddCash(100);
 
-                Consumable[] items = new Consumable[]
+                Consumable[] starterConsumables = new Consumable[]
                 {
                     new Consumable(Inventory.Instance.consumablePrefabs[0].consumable),
                     new Consumable(Inventory.Instance.consumablePrefabs[3].consumable),
@@ -893,10 +893,10 @@ public class SLManager : MonoBehaviour
                     new Consumable(Inventory.Instance.consumablePrefabs[19].consumable)
                 };
 
-                for(int i = 0; i < items.Length; i++)
+                for(int i = 0; i < starterConsumables.Length; i++)
                 {
-                    items[i].count = 3;
-                    SetConsumable(items[i]);
+                    starterConsumables[i].count = 3;
+                    SetConsumable(starterConsumables[i]);
                 }
             }
 
@@ -906,9 +906,9 @@ public class SLManager : MonoBehaviour
         {
             for (int i = 0; i < data.stringItems.Count; i++)
             {
-                var w = data.stringItems[i].Split(new char[] { '_' });
+                var itemValues = data.stringItems[i].Split(new char[] { '_' });
 
-                CreateItem(w);
+                CreateItem(itemValues);
             }
 
             var itemsString = data.stringOutfitItems.Split(new char[] { '_' }, StringSplitOptions.RemoveEmptyEntries);
@@ -977,7 +977,7 @@ public class SLManager : MonoBehaviour
                 PlayerPrefs.SetInt(RECORD_DISTANCE + j + LevelInfo.DifficultyName(i), data.recordDistance[i][j]);
                 PlayerPrefs.SetInt(ZONE_ID + "_" + j + LevelInfo.DifficultyName(i), data.zones[i][j]);
 
-                for (int k = 0; k < ZONE_COUNT; k++)
+                for (int k = 0; k < Level.LEVEL_COUNT; k++)
                 {
                     PlayerPrefs.SetInt(LEVEL_ID + "_" + j + "_" + k + LevelInfo.DifficultyName(i), data.levels[i][j][k]);
                 }
@@ -1021,14 +1021,14 @@ public class SLManager : MonoBehaviour
         PlayerPrefs.SetString(PICKLOCKS_OUT, data.picklocksOut.ToString());
         PlayerPrefs.SetString(TITRES_STATUS, data.titresStatus.ToString());
 
-        var items = string.Empty;
+        var openedIds = string.Empty;
         for (int i = 0; i < data.itemsOpened.Count; i++)
         {
-            if (i == 0) items += data.itemsOpened[i];
-            else items += "_" + data.itemsOpened[i];
+            if (i == 0) openedIds += data.itemsOpened[i];
+            else openedIds += "_" + data.itemsOpened[i];
         }
 
-        PlayerPrefs.SetString(ITEMS_OPENED, items);
+        PlayerPrefs.SetString(ITEMS_OPENED, openedIds);
         PlayerPrefs.SetString(OUTFIT_ITEMS, data.stringOutfitItems);
 
         PlayerPrefs.Save();
@@ -1088,9 +1088,9 @@ public class SLManager : MonoBehaviour
                 break;
             case "3":
 
-                Scheme schemeStatestate = new Scheme(Inventory.Instance.schemePrefabs[id].scheme);
-                schemeStatestate.count = int.Parse(itemValues[2]);
-                items.Add(schemeStatestate);
+                Scheme schemeState = new Scheme(Inventory.Instance.schemePrefabs[id].scheme);
+                schemeState.count = int.Parse(itemValues[2]);
+                items.Add(schemeState);
 
                 break;
         }

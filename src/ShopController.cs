@@ -57,17 +57,17 @@ public class ShopController : MonoBehaviour, IDragHandler, IEndDragHandler, IPoi
         for (int i = 0; i < items.Length; i++)
         {
             Item item = items[i].item;
-            ShopButton index = null;
+            ShopButton button = null;
             if (item is IConsumable)
-                index = Instantiate(btnPrefabCons);
+                button = Instantiate(btnPrefabCons);
             else
-                index = Instantiate(btnPrefabWear);
+                button = Instantiate(btnPrefabWear);
 
-            index.id = i;
-            index.item = item;
-            shopItems[i] = index;
+            button.id = i;
+            button.item = item;
+            shopItems[i] = button;
 
-            var trans = index.transform;
+            var trans = button.transform;
             trans.SetParent(content);
             trans.localScale = Vector3.one;
         }
@@ -162,8 +162,7 @@ public class ShopController : MonoBehaviour, IDragHandler, IEndDragHandler, IPoi
             int count = item.count;
             if (count > 0)
             {
-                ShopButton sb = shopItems[i];
-                this.buyItemMethods[sb.item.GetType()].Invoke(sb.item, count);
+                this.buyItemMethods[item.item.GetType()].Invoke(item.item, count);
             }
         }
 
@@ -182,8 +181,7 @@ public class ShopController : MonoBehaviour, IDragHandler, IEndDragHandler, IPoi
             int count = item.count;
             if (count > 0)
             {
-                ShopButton sb = shopItems[i];
-                Consumable _c = new Consumable(sb.item as Consumable);
+                Consumable _c = new Consumable(item.item as Consumable);
                 _c.count = count;
                 BackpackControl.Instance.UpdateBackpack(_c);
             }
@@ -214,14 +212,13 @@ public class ShopController : MonoBehaviour, IDragHandler, IEndDragHandler, IPoi
     {
         if (con.ability is Picklockability)
         {
-            int c = (con.ability as Picklockability).count * count;
-            MenuEvents.OnAddPicklocks(c);
+            MenuEvents.OnAddPicklocks((con.ability as Picklockability).count * count);
         }
         else
         {
             Consumable _c = new Consumable(con);
             _c.count = count;
-            Slot slot = Inventory.Instance.CreateSlot(_c);
+            Inventory.Instance.CreateSlot(_c);
             SLManager.SetConsumable(_c);
         }
     }
@@ -230,7 +227,7 @@ public class ShopController : MonoBehaviour, IDragHandler, IEndDragHandler, IPoi
     {
         Case _c = new Case(_case);
         _c.count = count;
-        Slot slot = Inventory.Instance.CreateSlot(_c);
+        Inventory.Instance.CreateSlot(_c);
         SLManager.SetCase(_c);
     }
 
@@ -243,7 +240,7 @@ public class ShopController : MonoBehaviour, IDragHandler, IEndDragHandler, IPoi
     private void BuyWearable(Wearable wearable, int count)
     {
         Wearable _w = new Wearable(wearable, true);
-        Slot slot = Inventory.Instance.CreateSlot(_w);
+        Inventory.Instance.CreateSlot(_w);
         SLManager.SetWearable(_w);
     }
 
@@ -251,7 +248,7 @@ public class ShopController : MonoBehaviour, IDragHandler, IEndDragHandler, IPoi
     {
         Scheme _s = new Scheme(scheme);
         _s.count = count;        
-        Slot slot = Inventory.Instance.CreateSlot(_s);
+        Inventory.Instance.CreateSlot(_s);
         SLManager.SetScheme(_s);
     }
     #endregion
@@ -264,9 +261,9 @@ public class ShopController : MonoBehaviour, IDragHandler, IEndDragHandler, IPoi
             if (scroll.vertical) 
                 return;
 
-			ShopButtonConsumable sw = selectedButton as ShopButtonConsumable;
-            if (sw != null)
-                sw.slider.OnDrag(eventData);
+			ShopButtonConsumable consumableButton = selectedButton as ShopButtonConsumable;
+            if (consumableButton != null)
+                consumableButton.slider.OnDrag(eventData);
 		}
 		else
 		{
@@ -415,15 +412,14 @@ public class ShopController : MonoBehaviour, IDragHandler, IEndDragHandler, IPoi
             item.ResetValue();
             if ((item is ShopButtonWearable) && (item.item is Outfit))
             {
-                var configs = SLManager.GetOutfitItems().Cast<IOutfit>()
+                var ownedOutfitIds = SLManager.GetOutfitItems().Cast<IOutfit>()
                     .Concat<IOutfit>(Inventory.Instance.GetDistinctOutfit())
                     .GroupBy(_w => _w.Id, (k, g) => g.First().Id)
                     .ToArray();
 
-                if (configs.Contains(item.item.id))
+                if (ownedOutfitIds.Contains(item.item.id))
                 {
-                    var txt = string.Format("({0}) {1}", LangManager.GetString("Purchased"), item.item.name);
-                    item.nameText.text = txt;
+                    item.nameText.text = string.Format("({0}) {1}", LangManager.GetString("Purchased"), item.item.name);
                 }
             }
         }
