@@ -38,8 +38,7 @@ public class BlackPanel : MonoBehaviour
         float t = 0;
         while (t < 1.1f)
         {
-            var v = Time.deltaTime / time;
-            t += v;
+            t += Time.deltaTime / time;
             cg.alpha = Mathf.Lerp(from, to, t);
             yield return new WaitForEndOfFrame();
         }

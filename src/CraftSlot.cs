@@ -97,12 +97,11 @@ public class CraftSlot : MonoBehaviour, IDragHandler, IEndDragHandler, IPointerC
 
     IEnumerator ResizeIcon()
     {
-        float v = 0, t = 0, f = 0.2f;
+        float t = 0, duration = 0.2f;
         Vector2 from_min = new Vector2(0.15f, 0.15f), from_max = new Vector2(0.85f, 0.85f), to_min = new Vector2(0.05f, 0.05f), to_max = new Vector2(0.95f, 0.95f);
         while (t < 1.1f)
         {
-            v = Time.deltaTime / f;
-            t += v;
+            t += Time.deltaTime / duration;
             rect.anchorMin = Vector2.Lerp(from_min, to_min, t);
             rect.anchorMax = Vector2.Lerp(from_max, to_max, t);
             yield return new WaitForEndOfFrame();
@@ -146,21 +145,21 @@ public class CraftSlot : MonoBehaviour, IDragHandler, IEndDragHandler, IPointerC
         if (!schemeSlot && DragHandler.lastItem != null && DragHandler.lastItem.item is Wearable)
         {
             var wearable = DragHandler.lastItem.item as Wearable;
-            var _wearable = item as Wearable;
+            var slotWearable = item as Wearable;
 
-            if (_wearable != null)
+            if (slotWearable != null)
                 if (wearable.ability.Length > 0)
                 {
-                    if (_wearable.ability.Length == 0)
+                    if (slotWearable.ability.Length == 0)
                     {
-                        CraftSlotRefresh(_wearable);
+                        CraftSlotRefresh(slotWearable);
                     }
                 }
                 else
                 {
-                    if (_wearable.ability.Length > 0)
+                    if (slotWearable.ability.Length > 0)
                     {
-                        CraftSlotRefresh(_wearable);
+                        CraftSlotRefresh(slotWearable);
                     }
                 }
         }

@@ -87,10 +87,10 @@ public class MenuEvents : MonoBehaviour
         if (CaseEndOpening != null)
             CaseEndOpening(success);
     }
-    public static void OnQualityChange(bool success)
+    public static void OnQualityChange(bool isOn)
     {
         if (QualityChange != null)
-            QualityChange(success);
+            QualityChange(isOn);
     }
     public static void OnStatsUpdate()
     {

@@ -187,11 +187,11 @@ public class MessageBox : MonoBehaviour
 		gameObject.SetActive(false);
 	}
 
-	private void SetObjectsActive(params bool[] o)
+	private void SetObjectsActive(params bool[] active)
 	{
 		for(int i = 0; i < children.Length; i++)
 		{
-			children[i].SetActive (o [i]);
+			children[i].SetActive (active [i]);
 		}
 	}
 

@@ -71,8 +71,7 @@ public class MusicManager : MonoBehaviour
 
         while (true)
         {
-            var deltatime = Time.deltaTime / time;
-            t += deltatime;
+            t += Time.deltaTime / time;
 
             if (up)
                 mixer.SetFloat(name, curve.Evaluate(t));

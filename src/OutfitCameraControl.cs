@@ -84,8 +84,7 @@ public class OutfitCameraControl : MonoBehaviour
 
         while (true)
         {
-            var deltatime = Time.deltaTime * 2;
-            t += deltatime;
+            t += Time.deltaTime * 2;
             if (_in)
                 transform.position = new Vector3(Mathf.SmoothStep(fromPos.x, toPos.x, t),
                     Mathf.SmoothStep(fromPos.y, toPos.y, t), Mathf.SmoothStep(fromPos.z, toPos.z, t));

@@ -161,7 +161,7 @@ public class OutfitControl : MonoBehaviour
 		}
 			
 		Transform container = group.transform;
-		int wearableId = SLManager.GetEquipedOutfitItemId ();
+		int equipedOutfitId = SLManager.GetEquipedOutfitItemId ();
 
 		for(int i = 0; i < _groupped.Count; i++)
 		{	
@@ -182,7 +182,7 @@ public class OutfitControl : MonoBehaviour
 
 			btn.Outfit = _o;
 
-			if (wearableId != -1 && btn.Outfit.Id == wearableId) 
+			if (equipedOutfitId != -1 && btn.Outfit.Id == equipedOutfitId) 
 			{
 				btn.SetMark (true);
 
@@ -192,7 +192,7 @@ public class OutfitControl : MonoBehaviour
 			}
 		}
 
-		if (wearableId == -1) 
+		if (equipedOutfitId == -1) 
 		{
 			SetGlow (defaultGlowColor, Color.black);
 		}
@@ -324,11 +324,11 @@ public class OutfitControl : MonoBehaviour
 		TickerController.SetTooltipType (TickerController.TooltipType.Tooltip_Outfit, false);
 	}
 
-	public void SetGlow(Color c1, Color c2)
+	public void SetGlow(Color glowColor, Color streaksColor)
 	{
-		streak.startColor = c2;
+		streak.startColor = streaksColor;
 
-		MenuUIManager.Instance.StartCoroutine(SmoothColor(c1));
+		MenuUIManager.Instance.StartCoroutine(SmoothColor(glowColor));
 	}
 
 	private IEnumerator SmoothColor(Color to)
@@ -338,8 +338,7 @@ public class OutfitControl : MonoBehaviour
 
 		while(true)
 		{			
-			float i = Time.deltaTime * 2f;
-			t += i;
+			t += Time.deltaTime * 2f;
 			glow.color = new Color (Mathf.SmoothStep(from.r, to.r, t), Mathf.SmoothStep(from.g, to.g, t), Mathf.SmoothStep(from.b, to.b, t));
 
 			yield return new WaitForEndOfFrame ();

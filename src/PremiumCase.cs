@@ -46,15 +46,13 @@ public class PremiumCase : Item, IConsumable
             for (int c = 0; c < itemsChances[i]; c++)
                 items.Add(itemPrefabs[i]);
 		}
-        ItemPrefab _item = items[Random.Range(0, items.Count)];
-        return RandomizeResists(_item);
+        return RandomizeResists(items[Random.Range(0, items.Count)]);
     }
 
     public Wearable RandomizeResists(ItemPrefab item)
     {
         var prefab = item as WearablePrefab;
-        Wearable wearItem = new Wearable(prefab.item as Wearable, false);
-        return wearItem;
+        return new Wearable(prefab.item as Wearable, false);
     }
     #endregion
 }

@@ -26,11 +26,11 @@ public class PremiumWearablePrefab : ItemPrefab
         if (!wearable.adaptive)
             return null;
 
-        Wearable _m = new Wearable(wearable, true);
-        _m.physicalResist *= multiplierCurve.Evaluate(level);
-        _m.thermalResist *= multiplierCurve.Evaluate(level);
-        _m.electricalResist *= multiplierCurve.Evaluate(level);
-        _m.chemicalResist *= multiplierCurve.Evaluate(level);
-        return _m;
+        Wearable wear = new Wearable(wearable, true);
+        wear.physicalResist *= multiplierCurve.Evaluate(level);
+        wear.thermalResist *= multiplierCurve.Evaluate(level);
+        wear.electricalResist *= multiplierCurve.Evaluate(level);
+        wear.chemicalResist *= multiplierCurve.Evaluate(level);
+        return wear;
     }
 }

@@ -60,8 +60,7 @@ public class ScrollRectDock : MonoBehaviour, IEndDragHandler
 		{
 			// t gains 5 per second, so docking takes about 0.2 s; the last step lerps with t past
 			// 1.
-			var dt = Time.deltaTime * 5;
-			t += dt;
+			t += Time.deltaTime * 5;
 			scrollRect.content.localPosition = Vector3.Lerp(from, to, t);
 			if (t > 1) break;
 

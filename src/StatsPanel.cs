@@ -18,52 +18,48 @@ public class StatsPanel : MonoBehaviour {
             return;
         
         slot = slot1;
-        Wearable _slotItem1 = slot1.item as Wearable;
+        Wearable wearable = slot1.item as Wearable;
 
         itemDescription.rectTransform.localPosition = Vector3.zero;
-        itemDescription.text = _slotItem1.description;
+        itemDescription.text = wearable.description;
 
         if (itemValue != null)
-            itemValue.text = _slotItem1.value.ToString();
+            itemValue.text = wearable.value.ToString();
             
-        itemPhysResist.text = _slotItem1.physicalResist.ToString();
-        itemFireResist.text = _slotItem1.thermalResist.ToString();
-        itemElectricalResist.text = _slotItem1.electricalResist.ToString();
-        itemChemicalResist.text = _slotItem1.chemicalResist.ToString();
+        itemPhysResist.text = wearable.physicalResist.ToString();
+        itemFireResist.text = wearable.thermalResist.ToString();
+        itemElectricalResist.text = wearable.electricalResist.ToString();
+        itemChemicalResist.text = wearable.chemicalResist.ToString();
 
         if (slot2 == null)
             return;
         
-        Wearable _slotItem2 = slot2.item as Wearable;
+        Wearable comparedWearable = slot2.item as Wearable;
 
         var diffArray = new float[4];
-        diffArray[0] = _slotItem1.physicalResist - _slotItem2.physicalResist;
-        diffArray[1] = _slotItem1.thermalResist - _slotItem2.thermalResist;
-        diffArray[2] = _slotItem1.electricalResist - _slotItem2.electricalResist;
-        diffArray[3] = _slotItem1.chemicalResist - _slotItem2.chemicalResist;
-
-        Color GREEN = Color.green;
-        Color RED = Color.red;
-		Color GRAY = Color.gray;
+        diffArray[0] = wearable.physicalResist - comparedWearable.physicalResist;
+        diffArray[1] = wearable.thermalResist - comparedWearable.thermalResist;
+        diffArray[2] = wearable.electricalResist - comparedWearable.electricalResist;
+        diffArray[3] = wearable.chemicalResist - comparedWearable.chemicalResist;
 
         for (int i = 0; i < diffArray.Length; i++)
         {
             if (diffArray[i] > 0)
             {
 				diffResist[i].text = "+" + diffArray[i].ToString();
-				diffResist[i].color = GREEN;
+				diffResist[i].color = Color.green;
 				continue;
             }
             
 			if (diffArray[i] == 0)
 			{
 				diffResist[i].text = "+" + diffArray[i].ToString();
-				diffResist[i].color = GRAY;
+				diffResist[i].color = Color.gray;
 				continue;
 			}
 
             diffResist[i].text = "" + diffArray[i].ToString();
-            diffResist[i].color = RED;
+            diffResist[i].color = Color.red;
         }
     }
 

@@ -187,8 +187,7 @@ public class TickerController : MonoBehaviour {
 
         while (true)
         {
-            float dt = Time.deltaTime * MOTION_SPEED;
-            t += dt;
+            t += Time.deltaTime * MOTION_SPEED;
             // Only x changes, since to keeps from.y.
             rightPanel.sizeDelta = new Vector2(Mathf.SmoothStep(from.x, to.x, t), Mathf.SmoothStep(from.y, to.y, t));
             if (t > 1) break;

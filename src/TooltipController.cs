@@ -35,12 +35,12 @@ public class TooltipController : MonoBehaviour
         if (d.x < 0)
             a += 180;
 
-        int width2 = (int)Mathf.Ceil(width / 2);
+        int halfWidth = (int)Mathf.Ceil(width / 2);
 
         // Rotates the GUI matrix about start for the draw, then undoes the rotation so later GUI
         // calls are unaffected.
         GUIUtility.RotateAroundPivot(a, start);
-        GUI.DrawTexture(new Rect(start.x, start.y - width2, d.magnitude, width), line);
+        GUI.DrawTexture(new Rect(start.x, start.y - halfWidth, d.magnitude, width), line);
         GUIUtility.RotateAroundPivot(-a, start);
     }
 

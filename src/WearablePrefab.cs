@@ -39,7 +39,6 @@ public class WearablePrefab : ItemPrefab
     {
         int min = 0;
         int max = 0;
-        int value;
 
         switch (type)
         {
@@ -60,11 +59,10 @@ public class WearablePrefab : ItemPrefab
                 max = chemResistMax;
                 break;
         }
-        min = Mathf.RoundToInt(min * multiplierCurve.Evaluate((float) level));
-        max = Mathf.RoundToInt(max * multiplierCurve.Evaluate((float) level));
+        min = Mathf.RoundToInt(min * multiplierCurve.Evaluate(level));
+        max = Mathf.RoundToInt(max * multiplierCurve.Evaluate(level));
         
-        value = Random.Range(min, max + 1);
-        return value;
+        return Random.Range(min, max + 1);
     }
 
     public Wearable Adapt(int level)
@@ -72,10 +70,10 @@ public class WearablePrefab : ItemPrefab
         if (!wearable.adaptive) return null;
         Wearable wear = new Wearable(wearable, true);
         
-        wear.physicalResist *= multiplierCurve.Evaluate((float) level);
-        wear.thermalResist *= multiplierCurve.Evaluate((float) level);
-        wear.electricalResist *= multiplierCurve.Evaluate((float) level);
-        wear.chemicalResist *= multiplierCurve.Evaluate((float) level);
+        wear.physicalResist *= multiplierCurve.Evaluate(level);
+        wear.thermalResist *= multiplierCurve.Evaluate(level);
+        wear.electricalResist *= multiplierCurve.Evaluate(level);
+        wear.chemicalResist *= multiplierCurve.Evaluate(level);
         return wear;
     }
 }

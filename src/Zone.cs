@@ -99,7 +99,6 @@ public class Zone : MonoBehaviour {
 
     public void UpdateStats()
     {
-        Status st = SLManager.GetZoneStatus(id);
-        SetStatus(st);
+        SetStatus(SLManager.GetZoneStatus(id));
     }
 }
