@@ -49,9 +49,7 @@ namespace Traps {
 			float t = 0;
 
 			while (t < 1.1f) {
-				float delta = Time.deltaTime / timeToShutdown;
-
-				t += delta;
+				t += Time.deltaTime / timeToShutdown;
 
 				acid.emissionRate = Mathf.Lerp(maxRate, 0, t);
 				valve.localRotation = Quaternion.Euler(0, 0, Mathf.Lerp(-90, 90, t));

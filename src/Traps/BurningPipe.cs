@@ -67,8 +67,7 @@ namespace Traps
             }
             while (t < 1.1f)
             {
-                float v = (Time.deltaTime / timeToShutdown);
-                t += v;
+                t += Time.deltaTime / timeToShutdown;
                 fire.emissionRate = Mathf.Lerp(fireFrom, fireTo, t);
                 valve.localRotation = Quaternion.Euler(0f, 0f, Mathf.Lerp(valveFrom, valveTo, t));
                 yield return new WaitForEndOfFrame();

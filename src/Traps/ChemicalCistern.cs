@@ -30,10 +30,10 @@ namespace Traps {
 		protected override void Update() {
 			base.Update();
 
-			float delta = Mathf.DeltaAngle(trashhold.min, trashhold.max);
-			float deltaForDelta = Mathf.DeltaAngle(sliding.localRotation.eulerAngles.z, trashhold.max);
+			float totalAngle = Mathf.DeltaAngle(trashhold.min, trashhold.max);
+			float currentAngle = Mathf.DeltaAngle(sliding.localRotation.eulerAngles.z, trashhold.max);
 
-			acid.emissionRate = Mathf.Round(Mathf.Lerp(0, maxRate, deltaForDelta / delta));
+			acid.emissionRate = Mathf.Round(Mathf.Lerp(0, maxRate, currentAngle / totalAngle));
 			acid.transform.position = acidOrigin.position;
 
 			audios[0].volume = Mathf.Lerp(0, 1, acid.emissionRate / maxRate);
@@ -85,9 +85,7 @@ namespace Traps {
 			float to = trashhold.min;
 
 			while (t < 1.1f) {
-				float delta = Time.deltaTime * 3f;
-
-				t += delta;
+				t += Time.deltaTime * MOVE_SPEED;
 
 				sliding.localRotation = Quaternion.Euler(0, 0, Mathf.Lerp(from, to, t));
 

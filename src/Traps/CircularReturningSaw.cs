@@ -24,8 +24,7 @@ namespace Traps
             
             // Random.Range with int bounds excludes the upper one, so this yields 0 or 1, picking
             // one of the first two YAxis values.
-            var rnd = Random.Range(0, 2);
-            yAxis = (YAxis) rnd;
+            yAxis = (YAxis)Random.Range(0, 2);
         }
 
         protected override void Start()

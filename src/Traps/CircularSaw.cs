@@ -16,9 +16,7 @@ namespace Traps {
 			radius = TrapSettings.CIRCULAR_SAW_RADIUS;
 			damage = TrapSettings.CIRCULAR_SAW_DAMAGE * LevelInfo.damageMultiplier;
 
-			int sign = Random.Range(0, 2);
-
-			yAxis = (YAxis)sign;
+			yAxis = (YAxis)Random.Range(0, 2);
 		}
 
 		protected override void Start() {

@@ -39,16 +39,16 @@ namespace Traps
             Vector3 lPos = t.localPosition;
             float k = Time.deltaTime / touch.deltaTime;
             k = float.IsNaN(k) || float.IsInfinity(k) ? 1f : k;
-            float dif = touch.deltaPosition.x * k;
-            float diff = dif * trashhold.Length / sensitivity;
-            float i = Mathf.Clamp(lPos.x + diff, trashhold.min, trashhold.max);
+            float touchDeltaX = touch.deltaPosition.x * k;
+            float deltaX = touchDeltaX * trashhold.Length / sensitivity;
+            float x = Mathf.Clamp(lPos.x + deltaX, trashhold.min, trashhold.max);
             if (!audios[1].isPlaying)
-                if (Mathf.Abs(t.localPosition.x - i) > DAMAGE_TICK)
+                if (Mathf.Abs(t.localPosition.x - x) > DAMAGE_TICK)
                     audios[1].Play();
-            lPos.x = i;
+            lPos.x = x;
             t.localPosition = lPos;
-            fireTransform.localScale = new Vector3(Mathf.Abs(i) / range, 1f, 1f);
-            fire.emissionRate = Mathf.Abs(i) / range * fireRate;
+            fireTransform.localScale = new Vector3(Mathf.Abs(x) / range, 1f, 1f);
+            fire.emissionRate = Mathf.Abs(x) / range * fireRate;
             audios[0].volume = Mathf.Lerp(0f, 1f, fire.emissionRate / fireRate);
         }
         public override IEnumerator Damage()

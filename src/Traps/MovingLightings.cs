@@ -53,14 +53,14 @@ namespace Traps {
 			if (isStopped)
 				return;
 
-			Vector3 speed = Vector3.up * dir * moveSpeed * Time.deltaTime; 
+			Vector3 movement = Vector3.up * dir * moveSpeed * Time.deltaTime; 
 			
-			lighting1.localPosition += speed;
+			lighting1.localPosition += movement;
 			lighting2.localPosition = -lighting1.localPosition;
 
 			if (Mathf.Abs(lighting1.localPosition.y) > MOVEMENT_TRASHHOLD) {
 				dir *= -1;
-				lighting1.localPosition -= speed;
+				lighting1.localPosition -= movement;
 				lighting2.localPosition = -lighting1.localPosition;
 			}
 		}

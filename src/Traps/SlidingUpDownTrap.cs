@@ -27,9 +27,9 @@ namespace Traps {
 				dt = currentDt;
 			}
 
-			float o = touch.deltaPosition.y * currentDt;
+			float deltaY = touch.deltaPosition.y * currentDt;
 			
-			float dp = o * trashhold.Length / sensitivity * 2.5f;
+			float dp = deltaY * trashhold.Length / sensitivity * 2.5f;
 
 			prevPos.y = Mathf.Clamp(prevPos.y + dp,
 				trashhold.min,
@@ -42,8 +42,7 @@ namespace Traps {
 			Vector3 from = sliding.localPosition;
 			Vector3 to = this.to;
 			while (t < 1.1f) {
-				float v = Time.deltaTime * 3f;
-				t += v;
+				t += Time.deltaTime * MOVE_SPEED;
 				sliding.localPosition = Vector3.Lerp(from, to, t);
 				yield return new WaitForEndOfFrame();
 			}
@@ -54,8 +53,7 @@ namespace Traps {
 			Vector3 from = sliding.localPosition;
 			Vector3 to = this.from;
 			while (t < 1.1f) {
-				float v = Time.deltaTime * 3f;
-				t += v;
+				t += Time.deltaTime * MOVE_SPEED;
 				sliding.localPosition = Vector3.Lerp(from, to, t);
 				yield return new WaitForEndOfFrame();
 			}

@@ -55,8 +55,7 @@ namespace Traps
             Vector3 to = Vector3.zero;
             while (true)
             {
-                float v = Time.deltaTime * 10f;
-                t += v;
+                t += Time.deltaTime * 10f;
                 spikes.localPosition = Vector3.Lerp(from, to, t);
                 yield return new WaitForEndOfFrame();
             }

@@ -111,8 +111,7 @@ namespace Traps
             var to = trashhold.min;
             while (t < 1.1f)
             {
-                var v = Time.deltaTime * 3;
-                t += v;
+                t += Time.deltaTime * MOVE_SPEED;
                 sliding.localRotation = Quaternion.Euler(0, 0, Mathf.Lerp(from, to, t));
                 yield return new WaitForEndOfFrame();
             }
