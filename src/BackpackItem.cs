@@ -89,8 +89,7 @@ public class BackpackItem : MonoBehaviour
     {
         while (true)
         {
-            var v = Time.deltaTime / ability.cooldown;
-            progress += v;
+            progress += Time.deltaTime / ability.cooldown;
 
             if (progress > 1)
             {

@@ -75,9 +75,7 @@ public class Cooldown : MonoBehaviour {
 				continue;
 			}
 
-			float delta = Time.deltaTime * (1 / time);
-
-			t += delta;
+			t += Time.deltaTime * (1 / time);
 
 			timer.fillAmount = 1 - t;
 

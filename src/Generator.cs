@@ -169,11 +169,11 @@ public class Generator : BaseGenerator
 
             foreach (Traps.Trap trap in traps)
             {
-                int t = data._trapPrefabs.FindIndex(t1 => t1.trap.prefabId == trap.prefabId);
+                int trapId = data._trapPrefabs.FindIndex(p => p.trap.prefabId == trap.prefabId);
                 int yAxis = (int)trap.yAxis;
                 Vector3 pos = trap.gameObject.transform.localPosition;
                 
-                _rooms[i + 1] += string.Format("|{0}_{1}_{2}_{3}", t, yAxis, pos, trap.hasCooldown) ;
+                _rooms[i + 1] += string.Format("|{0}_{1}_{2}_{3}", trapId, yAxis, pos, trap.hasCooldown) ;
             }
         }
         

@@ -359,7 +359,7 @@ public class LevelGenerator : BaseGenerator
         {
             SLManager.SetZoneStatus(zone, Status.Completed);
             int nextZone = zone + 1;
-            if (nextZone < 10)
+            if (nextZone < SLManager.ZONE_COUNT)
             {
                 Status nextZoneStatus = SLManager.GetZoneStatus(nextZone);
                 Status nextLevelStatus = SLManager.GetLevelStatus(nextZone, 0);

@@ -173,9 +173,9 @@ public class LevelUIManager : MonoBehaviour
     public void Sound(bool isOn)
     {
         if (isOn)
-            mixer.SetFloat("SoundVol", -7);
+            mixer.SetFloat(MusicManager.SOUND, -7);
         else
-            mixer.SetFloat("SoundVol", -80);
+            mixer.SetFloat(MusicManager.SOUND, -80);
 
         SLManager.SetSoundStatus(isOn);
     }
@@ -183,9 +183,9 @@ public class LevelUIManager : MonoBehaviour
     public void Music(bool isOn)
     {
         if (isOn)
-            mixer.SetFloat("MusicVol", 0);
+            mixer.SetFloat(MusicManager.MUSIC, 0);
         else
-            mixer.SetFloat("MusicVol", -80);
+            mixer.SetFloat(MusicManager.MUSIC, -80);
 
         SLManager.SetMusicStatus(isOn);
     }

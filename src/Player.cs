@@ -282,8 +282,7 @@ public class Player : MonoBehaviour {
 		float from = damageBar.value;
 		float to = healthBar.value;
 		while (t < 1.1f) {
-			float v = Time.deltaTime / DAMAGE_HIDE_TIME;
-			t += v;
+			t += Time.deltaTime / DAMAGE_HIDE_TIME;
 			damageBar.value = Mathf.Lerp(from, to, t);
 			yield return new WaitForEndOfFrame();
 		}

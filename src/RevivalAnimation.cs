@@ -137,7 +137,7 @@ public class RevivalAnimation : MonoBehaviour {
 
     IEnumerator _Revival() {
         for (int j = frameCount - 2; j >= 0; j--) {
-            float t = 1f - (float)(j) / (float)(frameCount);
+            float t = 1f - (float)(j) / frameCount;
             int count = (int)curve.Evaluate(t);
             for (int f = 0; f < count; f++) {
                 if (count == 1) {

@@ -58,8 +58,7 @@ public class StatusBarItem : MonoBehaviour {
             }
 
             // E.g. a 10 s duration at 60 fps adds about 0.0017 per frame.
-            float dt = Time.deltaTime / ability.duration;
-            progress += dt;
+            progress += Time.deltaTime / ability.duration;
 
             fill.fillAmount = Mathf.Lerp(1, 0, progress);
 

@@ -81,7 +81,7 @@ public class StatusBarLayout : MonoBehaviour {
 
     private StatusBarItem CreateItem()
     {
-        StatusBarItem sbItem = Instantiate(itemPrefab) as StatusBarItem;
+        StatusBarItem sbItem = Instantiate(itemPrefab);
         RectTransform r = sbItem.rect;
 
         r.SetParent(transform);
@@ -139,8 +139,7 @@ public class StatusBarLayout : MonoBehaviour {
         while(true)
         {
             // t gains 3 per second, so the slide takes about 0.33 s.
-            float dt = Time.deltaTime * 3;
-            t += dt;
+            t += Time.deltaTime * 3;
 
             // Items before id are already in place and are not moved; items added since the start
             // were placed at their slots, and items removed at the end need no move.

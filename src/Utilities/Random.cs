@@ -9,8 +9,7 @@ namespace Utilities
         public static float GetRandom()
         {
             // Qualified because this class's own name hides UnityEngine.Random here.
-            float randomNum = UnityEngine.Random.Range(0f, 1f);
-            return randomNum;
+            return UnityEngine.Random.Range(0f, 1f);
         }
     }
 }

@@ -30,8 +30,7 @@ namespace Utilities
             float t = 0;
             while (true)
             {
-                float v = Time.deltaTime / duration;
-                t += v;
+                t += Time.deltaTime / duration;
                 cg.alpha = Mathf.SmoothStep(0, 1, t);
                 if (t > 1) break;
                 yield return new WaitForEndOfFrame();
@@ -43,8 +42,7 @@ namespace Utilities
             float t = 0;
             while (true)
             {
-                float v = Time.deltaTime / duration;
-                t += v;
+                t += Time.deltaTime / duration;
                 cg.alpha = Mathf.SmoothStep(0, 1, t);
                 if (t > 1) break;
                 yield return new WaitForEndOfFrame();
@@ -60,8 +58,7 @@ namespace Utilities
             float t = 0;
             while (true)
             {
-                float v = Time.deltaTime / duration;
-                t += v;
+                t += Time.deltaTime / duration;
                 cg.alpha = Mathf.SmoothStep(0, 1, t);
                 if (t > 1) break;
                 yield return new WaitForEndOfFrame();
@@ -78,8 +75,7 @@ namespace Utilities
             float t = 0;
             while (true)
             {
-                float v = Time.deltaTime / duration;
-                t += v;
+                t += Time.deltaTime / duration;
                 cg.alpha = Mathf.SmoothStep(from, to, t);
                 if (t > 1) break;
                 yield return new WaitForEndOfFrame();
@@ -94,8 +90,7 @@ namespace Utilities
             float t = 0;
             while (true)
             {
-                float v = Time.deltaTime / duration;
-                t += v;
+                t += Time.deltaTime / duration;
                 cg.alpha = Mathf.SmoothStep(1, 0, t);
                 if (t > 1) break;
                 yield return new WaitForEndOfFrame();
@@ -107,8 +102,7 @@ namespace Utilities
             float t = 0;
             while (true)
             {
-                float v = Time.deltaTime / duration;
-                t += v;
+                t += Time.deltaTime / duration;
                 cg.alpha = Mathf.SmoothStep(1, 0, t);
                 if (t > 1) break;
                 yield return new WaitForEndOfFrame();
@@ -124,8 +118,7 @@ namespace Utilities
             float t = 0;
             while (true)
             {
-                float v = Time.deltaTime / duration;
-                t += v;
+                t += Time.deltaTime / duration;
                 cg.alpha = Mathf.SmoothStep(1, 0, t);
                 if (t > 1) break;
                 yield return new WaitForEndOfFrame();

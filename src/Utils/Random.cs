@@ -13,8 +13,7 @@ namespace Utils
         public static float GetRandom()
         {
             // Float Range includes both ends, so 0 and 1 can both occur.
-            var result = UnityEngine.Random.Range(0f, 1f);
-            return result;
+            return UnityEngine.Random.Range(0f, 1f);
         }
     }
 }

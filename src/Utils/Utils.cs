@@ -12,8 +12,7 @@ namespace Utils
             // Reads a "(x, y, z)" string; fewer than three parts throws, and float.Parse follows
             // the current culture.
             var ss = s.Trim('(', ')').Split(',');
-            var result = new Vector3(float.Parse(ss[0]), float.Parse(ss[1]), float.Parse(ss[2]));
-            return result;
+            return new Vector3(float.Parse(ss[0]), float.Parse(ss[1]), float.Parse(ss[2]));
         }
 
         public static IEnumerator FadeIn(this CanvasGroup cg, float duration, Coroutine c)
@@ -23,8 +22,7 @@ namespace Utils
             {
                 // t grows by each frame's share of duration; duration of zero gives infinity and
                 // ends after one frame.
-                float variance = Time.deltaTime / duration;
-                t += variance;
+                t += Time.deltaTime / duration;
                 cg.alpha = Mathf.SmoothStep(0, 1, t);
                 // Alpha is set before the check, so the last frame writes the end value, because
                 // SmoothStep clamps t.
@@ -46,8 +44,7 @@ namespace Utils
                 action1();
             while (true)
             {
-                float variance = Time.deltaTime / duration;
-                t += variance;
+                t += Time.deltaTime / duration;
                 cg.alpha = Mathf.SmoothStep(0, 1, t);
                 if (t > 1) break;
                 yield return new WaitForEndOfFrame();
@@ -63,8 +60,7 @@ namespace Utils
             var from = cg.alpha;
             while (true)
             {
-                float variance = Time.deltaTime / duration;
-                t += variance;
+                t += Time.deltaTime / duration;
                 cg.alpha = Mathf.SmoothStep(from, to, t);
                 if (t > 1) break;
                 yield return new WaitForEndOfFrame();
@@ -76,8 +72,7 @@ namespace Utils
             float t = 0;
             while (true)
             {
-                float variance = Time.deltaTime / duration;
-                t += variance;
+                t += Time.deltaTime / duration;
                 cg.alpha = Mathf.SmoothStep(1, 0, t);
                 if (t > 1) break;
                 yield return new WaitForEndOfFrame();
@@ -92,8 +87,7 @@ namespace Utils
                 action1();
             while (true)
             {
-                float variance = Time.deltaTime / duration;
-                t += variance;
+                t += Time.deltaTime / duration;
                 cg.alpha = Mathf.SmoothStep(1, 0, t);
                 if (t > 1) break;
                 yield return new WaitForEndOfFrame();
