@@ -5,7 +5,7 @@ using UnityEngine.UI;
 using Utilities;
 using Xunit;
 
-// Issue 10: the backpack in a level, using its items (effects, cooldowns, the status bar), picklock packs from the shop.
+// The backpack in a level, using its items (effects, cooldowns, the status bar), picklock packs from the shop.
 public class BackpackTests : GameTest
 {
     // The input: two small health potions (heal 25, cooldown 10 s), a small physical shield (+20, 10 s), the equipped

@@ -4,7 +4,7 @@ using UnityEngine.UI;
 using Utilities;
 using Xunit;
 
-// Issue 8: the craft panel.
+// The craft panel.
 public class CraftTests : GameTest
 {
     // The input: four plain wearables of zone 0's case (one equipped), a premium wearable, a health potion, a scheme.

@@ -72,12 +72,12 @@ public abstract class GameTest : IDisposable
     protected static void Do(string command, string arg = "") => Program.Run(command, arg);
     protected static GameObject Find(string name) => Program.Find(name);
     protected static string TextOf(string name) => Find(name).GetComponent<Text>().text;
-    // The items as the save holds them.
     // The handlers on the game's static events whose object has been destroyed.
     protected static string[] DeadHandlers => typeof(SLManager).Assembly.GetTypes()
         .SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.NonPublic).Where(f => typeof(Delegate).IsAssignableFrom(f.FieldType)))
         .SelectMany(f => ((Delegate)f.GetValue(null))?.GetInvocationList() ?? new Delegate[0])
         .Where(d => d.Target is UnityEngine.Object o && o == null).Select(d => d.Method.DeclaringType.Name + "." + d.Method.Name).ToArray();
+    // The items as the save holds them.
     protected static string[] SavedItems => Enumerable.Range(0, PlayerPrefs.GetInt(SLManager.ITEM_COUNT)).Select(i => PlayerPrefs.GetString("ITEM_" + i)).ToArray();
 
     protected static void StartMenu()

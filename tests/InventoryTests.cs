@@ -4,7 +4,7 @@ using UnityEngine.UI;
 using Utilities;
 using Xunit;
 
-// Issue 7: the inventory, its filters, trading, cases with the picklock try, picklocks for crystals, the daily revival potion.
+// The inventory, its filters, trading, cases with the picklock try, picklocks for crystals, the daily revival potion.
 public class InventoryTests : GameTest
 {
     // The input: two wearables, a premium wearable, two zone-9 cases and three health potions; today's potion already given.

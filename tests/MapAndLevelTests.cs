@@ -7,7 +7,7 @@ using UnityEngine.UI;
 using Utilities;
 using Xunit;
 
-// Issue 5: the map, the difficulty, a normal level from its file to the final screen, pause and the level's menu, guides, trap cooldowns.
+// The map, the difficulty, a normal level from its file to the final screen, pause and the level's menu, guides, trap cooldowns.
 public class MapAndLevelTests : GameTest
 {
     // The input: today's potion given, the guide option, a zone and level open in the difficulty's progress.

@@ -3,7 +3,7 @@ using UnityEngine;
 using Utilities;
 using Xunit;
 
-// The rules the jobs rest on that need no scene: level and zone statuses, case chances, the save.
+// The rules that need no scene: level and zone statuses, case chances, the save.
 public class RulesTests : GameTest
 {
     [Fact]

@@ -185,7 +185,7 @@ public class ShopTests : GameTest
         Assert.Equal(new[] { "5", "3" }, backpack.Select(b => b.count.text));
     }
 
-    // ---- the rules the jobs rest on ----
+    // ---- the shop's rules ----
 
     [Theory]
     [InlineData(149, false)]
