@@ -123,7 +123,7 @@ public class ItemPrefabs
         p.picklock.picklock = new Picklock { count = 1 };
 
         // Case of zone z: four wearables of its tier band (0..3 in zone 0 up to 12..15 in zone 9), chances sum 50 (%).
-        for (int z = 0; z < 10; z++)
+        for (int z = 0; z < SLManager.ZONE_COUNT; z++)
         {
             var cp = Host.Prefab("Case_" + (ZoneType)z).AddComponent<CasePrefab>();
             int first = z * 12 / 9;
@@ -132,7 +132,7 @@ public class ItemPrefabs
             c.id = z; c.price = 10 + 5 * z;
             c.itemPrefabs = new[] { p.wearables[first], p.wearables[first + 1], p.wearables[first + 2], p.wearables[first + 3] };
             c.itemsChances = new[] { 20, 15, 10, 5 };
-            c.picklock = p.picklock; c.cash = cashPrefab; c.scheme = p.schemes[z * Schemes.Length / 10];
+            c.picklock = p.picklock; c.cash = cashPrefab; c.scheme = p.schemes[z * Schemes.Length / SLManager.ZONE_COUNT];
             c.cashChance = 40; c.schemeChance = 20 + 2 * z;
             c.picklockMinValue = 1 + z / 3; c.picklockMaxValue = 4 + z / 2;
             c.cashMinValue = 1 + z; c.cashMaxValue = 5 + 2 * z;

@@ -28,7 +28,7 @@ public static class LevelScene
         cam.AddComponent<ColorCorrectionRamp>();
         var cc = cam.AddComponent<ColorCorrectionControl>();
         cc.textures = new Texture[30];
-        cc.fogColors = Enumerable.Repeat(Color.gray, 10).ToArray();
+        cc.fogColors = Enumerable.Repeat(Color.gray, SLManager.ZONE_COUNT).ToArray();
         B.Add<Light>("Directional light", null);
         var background = B.Add<Background>("Background", null);
         background.transform.position = new Vector3(0, 5, 20);

@@ -122,15 +122,15 @@ public static class MenuScene
         menu.zonePanel = Panel("ZonePanel", true);
         menu.zoneScrollRect = Scroll("Zones", menu.zonePanel, out var zoneContent);
         var zoneGroup = zoneContent.gameObject.AddComponent<ToggleGroup>();
-        menu.zoneOutlines = new GameObject[10];
-        for (int i = 0; i < 10; i++)
+        menu.zoneOutlines = new GameObject[SLManager.ZONE_COUNT];
+        for (int i = 0; i < SLManager.ZONE_COUNT; i++)
         {
             var t = B.Toggle("Zone" + i, zoneContent, zoneGroup);
             t.gameObject.AddComponent<LayoutElement>();
             var z = t.gameObject.AddComponent<Zone>();
             NameSprites(z);
             z.id = i;
-            z.levelCount = 10;
+            z.levelCount = Level.LEVEL_COUNT;
             z.statusMark = B.Image("StatusMark", t.transform);
             z.label = B.Text("Label", t.transform, "#" + (ZoneType)i, true);
             z.lockedColor = Color.gray;
@@ -143,7 +143,7 @@ public static class MenuScene
         menu.levelPanel = Panel("LevelPanel", true);
         Scroll("Content", menu.levelPanel, out var levelContent);
         var levelGroup = levelContent.gameObject.AddComponent<ToggleGroup>();
-        for (int i = 0; i < 10; i++)
+        for (int i = 0; i < Level.LEVEL_COUNT; i++)
         {
             var t = B.Toggle("Level" + i, levelContent, levelGroup);
             t.gameObject.AddComponent<LayoutElement>();

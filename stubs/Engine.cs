@@ -140,7 +140,7 @@ namespace UnityEngine
 
     public enum RigidbodyConstraints { None = 0, FreezeAll = 126 }
 
-    // keeps its state; the stand-in runs no dynamics
+    // keeps its state
     public class Rigidbody : Component
     {
         public Vector3 velocity { get; set; }

@@ -84,7 +84,7 @@ namespace UnityEngine
                 return rt.TransformPoint(new Vector3(r.x + r.width / 2, r.y + r.height / 2, 0));
             }
             var cam = Camera.main;
-            return cam != null ? cam.WorldToScreenPoint(go.tr.position) : (Vector3)go.tr.position;
+            return cam != null ? cam.WorldToScreenPoint(go.tr.position) : go.tr.position;
         }
 
         public static void Click(GameObject go)

@@ -39,8 +39,7 @@ namespace Services
 
         public static void UnlockAchievement(string id)
         {
-            bool ok = IsSignedIn;
-            if (!ok) Print("achievement " + id + " not unlocked: not signed in");
+            if (!IsSignedIn) Print("achievement " + id + " not unlocked: not signed in");
             else if (IsUnlocked(id)) Print("achievement " + id + " already unlocked");
             else
             {
