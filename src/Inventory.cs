@@ -48,6 +48,8 @@ public class Inventory : MonoBehaviour
     private FilterType filter;
 
     private bool caseAutoOpen;
+    // Opening the selected case at once costs its zone's number in crystals (1 to 10).
+    private int CaseAutoOpenPrice => selectedSlot.item.id % SLManager.ZONE_COUNT + 1;
     
     public static Wearable equipedItem;
     public static IOutfit equipedOutfit;
@@ -429,7 +431,7 @@ public class Inventory : MonoBehaviour
 
             caseAutoOpenPanel.gameObject.SetActive(true);
             caseAutoOpenPanel.isOn = false;
-            caseAutoOpenPrice.text = (selectedSlot.item.id % SLManager.ZONE_COUNT + 1).ToString();
+            caseAutoOpenPrice.text = CaseAutoOpenPrice.ToString();
 
             BlackPanel.FadeFromBlack(0.5f, () =>
             {
@@ -481,7 +483,7 @@ public class Inventory : MonoBehaviour
     {
         if (caseAutoOpen)
         {
-            var price = selectedSlot.item.id % SLManager.ZONE_COUNT + 1;
+            var price = CaseAutoOpenPrice;
             if (cashCount < price)
             {
                 string header = LangManager.GetString("MB_NotificationHeader");
@@ -905,8 +907,7 @@ public class Inventory : MonoBehaviour
 
         if (isOn)
         {
-            var price = selectedSlot.item.id % SLManager.ZONE_COUNT + 1;
-            if (cashCount >= price)
+            if (cashCount >= CaseAutoOpenPrice)
                 menu.footerButton.interactable = true;
         }
         else
